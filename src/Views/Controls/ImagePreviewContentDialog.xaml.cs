@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace MiriNo.Views.Controls
+{
+    /// <summary>
+    /// ImagePreviewContentDialog.xaml 的交互逻辑
+    /// </summary>
+    public partial class ImagePreviewContentDialog : Wpf.Ui.Controls.ContentDialog
+    {
+        /// <summary>
+        /// The dialog is shown inside the given ContentPresenter. Its content comes from the XAML.
+        /// </summary>
+        public ImagePreviewContentDialog(ContentPresenter contentPresenter) : base(contentPresenter)
+        {
+            InitializeComponent();
+        }
+    }
+}
