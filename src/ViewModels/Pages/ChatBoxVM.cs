@@ -91,6 +91,56 @@ namespace MiriNo.ViewModels.Pages
         [ObservableProperty]
         Friend selectedFriend;
 
+        /// <summary>
+        /// Adding or removing paths raises collection notifications, and assigning a new collection
+        /// raises a property change, so bindings follow either way.
+        /// </summary>
+        [ObservableProperty]
+        private ObservableCollection<string> selectedVideos = new ObservableCollection<string>();
+
+        /// <summary>
+        /// @菜单成员信息
+        /// </summary>
+        [ObservableProperty]
+        private ObservableCollection<RoomMember> groupMembers;
+
+        /// <summary>
+        /// 已选的好友列表
+        /// </summary>
+        [ObservableProperty]
+        private ObservableCollection<Friend> selectedAddFriends;
+
+        /// <summary>
+        /// 可选召唤列表
+        /// </summary>
+        [ObservableProperty]
+        private ObservableCollection<Friend> availableAddFriendList;
+
+        /// <summary>
+        /// 已选转发给选择列表
+        /// </summary>
+        [ObservableProperty]
+        private ObservableCollection<Friend> selectedForwardTo;
+
+        /// <summary>
+        /// 可选转发给列表
+        /// </summary>
+        [ObservableProperty]
+        private ObservableCollection<Friend> availableForwardToList;
+
+        /// <summary>
+        /// Defaults to false, so anything bound to it reads input as off until it is set.
+        /// </summary>
+        [ObservableProperty]
+        private bool isEnableInput;
+
+        /// <summary>
+        /// Typed as Visibility so the @-member list can bind its Visibility to it directly, with no
+        /// bool converter.
+        /// </summary>
+        [ObservableProperty]
+        private Visibility isShowAtMembers;
+
         #region flyout
         /// <summary>
         /// Setting the count also raises a change for SelectedImagesTitle, so that title stays in
@@ -112,41 +162,77 @@ namespace MiriNo.ViewModels.Pages
 
         #endregion flyout
 
+        /// <summary>
+        /// 输入框表情包开关
+        /// </summary>
         [ObservableProperty]
-        bool isGifFlyoutOpen;
+        private bool isGifFlyoutOpen = false;
 
+        /// <summary>
+        /// 输入框表情开关
+        /// </summary>
         [ObservableProperty]
-        bool isEmojiFlyoutOpen;
+        private bool isEmojiFlyoutOpen = false;
 
+        /// <summary>
+        /// 用户详情信息弹窗开关
+        /// </summary>
         [ObservableProperty]
-        bool isUserInfoDetailFlyoutFlyoutOpen;
+        private bool isUserInfoDetailFlyoutFlyoutOpen = false;
 
+        /// <summary>
+        /// 输入框表情包选择页
+        /// </summary>
         [ObservableProperty]
-        GifSelectionPage gifSelectionPage;
+        private GifSelectionPage gifSelectionPage;
 
+        /// <summary>
+        /// 输入框表情选择页
+        /// </summary>
         [ObservableProperty]
-        EmojiSelectionPage emojiSelectionPage;
+        private EmojiSelectionPage emojiSelectionPage;
 
+        /// <summary>
+        /// 用户详情信息页
+        /// </summary>
         [ObservableProperty]
-        UserInfoDetailPage userInfoDetailPage;
+        private UserInfoDetailPage userInfoDetailPage;
 
+        /// <summary>
+        /// 需要加载到图片预览组件的url
+        /// </summary>
         [ObservableProperty]
-        string imageForViwer;
+        private string imageForViwer;
 
+        /// <summary>
+        /// 准备进行逐条转发的消息
+        /// </summary>
         [ObservableProperty]
-        Message forwardFromMessage;
+        private Message forwardFromMessage;
 
+        /// <summary>
+        /// 公告滚动条
+        /// </summary>
         [ObservableProperty]
-        string noticeMarquee;
+        private string noticeMarquee;
 
+        /// <summary>
+        /// 回复的消息
+        /// </summary>
         [ObservableProperty]
-        Message replyMessage;
+        private Message replyMessage;
 
+        /// <summary>
+        /// 输入框文本
+        /// </summary>
         [ObservableProperty]
-        string inputBoxText;
+        private string inputBoxText = string.Empty;
 
+        /// <summary>
+        /// 筛选出的要@的群成员
+        /// </summary>
         [ObservableProperty]
-        ObservableCollection<RoomMember> filterAtMembers;
+        private ObservableCollection<RoomMember> filterAtMembers;
 
         [ObservableProperty]
         RoomMember atMember;
@@ -157,8 +243,11 @@ namespace MiriNo.ViewModels.Pages
         [ObservableProperty]
         bool isPublicGroupChecked;
 
+        /// <summary>
+        /// 是否禁止成员发言
+        /// </summary>
         [ObservableProperty]
-        bool isBannedAllChecked;
+        private bool isBannedAllChecked;
 
         [ObservableProperty]
         bool isShowReadNumChecked;
@@ -169,14 +258,23 @@ namespace MiriNo.ViewModels.Pages
         [ObservableProperty]
         bool isRemoveMemberNoticeChecked;
 
+        /// <summary>
+        /// 允许给群成员发送私信
+        /// </summary>
         [ObservableProperty]
-        bool isAllowMemeberDirectMessageChecked;
+        private bool isAllowMemeberDirectMessageChecked;
 
+        /// <summary>
+        /// 允许成员邀请群内好友加入
+        /// </summary>
         [ObservableProperty]
-        bool isAllowMemberInviteFriendChecked;
+        private bool isAllowMemberInviteFriendChecked;
 
+        /// <summary>
+        /// 允许成员查看群成员
+        /// </summary>
         [ObservableProperty]
-        bool isAllowShowGroupMamberChecked;
+        private bool isAllowShowGroupMamberChecked;
 
         /// <summary>
         /// A status change makes ShowRoomRobotCommand re-query CanExecute, so controls bound to
