@@ -1,0 +1,62 @@
+using AutoMapper;
+using Microsoft.Extensions.Hosting;
+using MiriNo.Helpers;
+using MiriNo.Properties;
+using MiriNo.Services;
+using MiriNo.Views.Pages;
+using MiriNo.Views.Windows;
+using MiriNo.ViewModels.Pages;
+using Wpf.Ui;
+
+namespace MiriNo;
+
+/// <summary>
+/// 程序入口：建立依赖注入主机，读取服务器配置，打开登录窗口
+/// </summary>
+public partial class App : Application
+{
+    /// <summary>
+    /// 每次取用都新建的类型（IDisposable 的页面与视图模型，以及每个聊天框各自一份的页面）
+    /// </summary>
+    static readonly Type[] _transient = [typeof(ChatBoxPage), typeof(GifSelectionPage), typeof(GifSelectionVM), typeof(EmojiSelectionPage), typeof(EmojiSelectionVM)];
+
+    static readonly string[] _namespaces = ["MiriNo.Views.Pages", "MiriNo.Views.Windows", "MiriNo.ViewModels.Pages", "MiriNo.Services", "MiriNo.Repositories"];
+
+    static readonly IHost _host = Host.CreateDefaultBuilder().ConfigureServices(services =>
+    {
+        foreach (var t in typeof(App).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.IsNested && !t.IsGenericType && _namespaces.Contains(t.Namespace) && t.GetConstructors().Length > 0))
+        {
+            var service = t.GetInterface("I" + t.Name) ?? t;
+            if (_transient.Contains(t) || typeof(IDisposable).IsAssignableFrom(t))
+                services.AddTransient(service, t);
+            else
+                services.AddSingleton(service, t);
+        }
+        services.AddSingleton<ShiKuManager>();
+        services.AddSingleton<ISnackbarService, SnackbarService>();
+        services.AddSingleton<IContentDialogService, ContentDialogService>();
+        services.AddSingleton<INavigationService, NavigationService>();
+        services.AddSingleton<IPageService, PageService>();
+        services.AddAutoMapper(cfg => cfg.AddProfile<MappingProfile>());
+        services.AddMemoryCache();
+        services.AddHttpClient("RetryClient");
+    }).Build();
+
+    /// <summary>
+    /// 从容器取服务，未注册时返回 null
+    /// </summary>
+    public static T? GetService<T>() where T : class => _host.Services.GetService(typeof(T)) as T;
+
+    protected override async void OnStartup(StartupEventArgs e)
+    {
+        await _host.StartAsync();
+        await ConfigService.LoadAsync(Settings.Default.ServerUrl);
+        GetService<LoginWindow>()!.Show();
+    }
+
+    protected override async void OnExit(ExitEventArgs e)
+    {
+        await _host.StopAsync();
+        _host.Dispose();
+    }
+}
