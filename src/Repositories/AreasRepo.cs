@@ -15,6 +15,7 @@ namespace MiriNo.Repositories
         /// </summary>
         public AreasEntity GetAreas(int id)
         {
+            CreateAreasTable();
             AreasEntity entity = SystemDBContext.Queryable<AreasEntity>().Single(it => it.id == id);
             if(entity == null)
             {

@@ -1,0 +1,30 @@
+using SqlSugar;
+
+// 仓储以 using MiriNo.DBSetting 引入，再用 global using static MiriNo.Repositories.DBSetting 取到 SystemDBContext
+namespace MiriNo.DBSetting { }
+
+namespace MiriNo.Repositories
+{
+    /// <summary>
+    /// 本地数据库：每次取用都是新的客户端，每条命令一个连接
+    /// </summary>
+    public static class DBSetting
+    {
+        /// <summary>
+        /// 数据目录
+        /// </summary>
+        public static string DataFolder { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MiriNo");
+
+        /// <summary>
+        /// 所有账号共用的系统库（保存的登录、地区）
+        /// </summary>
+        public static SqlSugarClient SystemDBContext => Open("System.db");
+
+        /// <summary>
+        /// 当前登录用户自己的库（好友、消息），以 userId 命名
+        /// </summary>
+        public static SqlSugarClient SQLiteDBContext => Open(Applicate.MyAccount.userId + ".db");
+
+        static SqlSugarClient Open(string file) => new($"Data Source={Path.Combine(Directory.CreateDirectory(DataFolder).FullName, file)}");
+    }
+}
