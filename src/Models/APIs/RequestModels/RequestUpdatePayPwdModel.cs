@@ -1,5 +1,3 @@
-using Org.BouncyCastle.Cms;
-
 namespace MiriNo.Models.APIs.RequestModels
 {
     /// <summary>

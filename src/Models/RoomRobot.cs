@@ -1,0 +1,15 @@
+namespace MiriNo.Models
+{
+    /// <summary>
+    /// 群机器人关键字
+    /// </summary>
+    public class RoomRobot
+    {
+        public string id { get; set; }
+        public string key { get; set; }
+        public string value { get; set; }
+        public string type { get; set; }
+        public string status { get; set; }
+        public string remark { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using MiriNo.Models.Entities;
+
+namespace MiriNo.Repositories
+{
+    /// <summary>
+    /// 本地群成员
+    /// </summary>
+    public interface IRoomMemberRepo
+    {
+        int InsertOrUpdate(RoomMemberEntity entity);
+        RoomMemberEntity GetRommMember(RoomMemberEntity entity);
+        int UpdateMemberNickname(RoomMemberEntity entity);
+        int UpdateRole(RoomMemberEntity entity);
+    }
+}
