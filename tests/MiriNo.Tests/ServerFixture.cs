@@ -1,0 +1,45 @@
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using MiriNo.Models;
+using MiriNo.Services;
+using Xunit;
+
+namespace MiriNo.Tests;
+
+/// <summary>
+/// The stand-in chat server started in-process on a free 127.0.0.1 port, the client's config loaded from it,
+/// and a provider with the "RetryClient" for the services. Tests that use it join the "server" collection.
+/// </summary>
+public sealed class ServerFixture : IAsyncLifetime
+{
+    static long _phone = 13800000000;
+    WebApplication _app = null!;
+
+    public string Url { get; private set; } = "";
+    public IServiceProvider Provider { get; } = new ServiceCollection().AddHttpClient("RetryClient").Services.BuildServiceProvider();
+
+    public async Task InitializeAsync()
+    {
+        _app = ChatServer.Program.Build(["--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning"]);
+        await _app.StartAsync();
+        Url = _app.Urls.First() + "/";
+        await ConfigService.LoadAsync(Url);
+    }
+
+    public async Task DisposeAsync() => await _app.DisposeAsync();
+
+    public static string NextPhone() => Interlocked.Increment(ref _phone).ToString();
+
+    /// <summary>Registers a new user through RegisterInfoService and signs it in (Applicate.MyAccount and Access_Token).</summary>
+    public async Task<DataOfUserDetial> NewUser(string password = "secret", string? avatarPath = null)
+    {
+        var phone = NextPhone();
+        var result = await new RegisterInfoService(Provider).RequestHttpRegist("u" + phone, "1", "0", "1", "0", "0", avatarPath, phone, password, "86", null, null);
+        Assert.Equal(1, result!.resultCode);
+        Applicate.Access_Token = Applicate.MyAccount.access_token;
+        return Applicate.MyAccount;
+    }
+}
+
+[CollectionDefinition("server")]
+public class ServerCollection : ICollectionFixture<ServerFixture>;
