@@ -1,0 +1,74 @@
+using MiriNo.Helpers;
+using MiriNo.Models.APIs.RequestModels;
+using MiriNo.Models.APIs.ResponseModels;
+using MiriNo.Repositories;
+using MiriNo.Views.Windows;
+using Newtonsoft.Json;
+using System.Diagnostics;
+
+namespace MiriNo.Services
+{
+    /// <summary>
+    /// 账号管理：退出登录
+    /// </summary>
+    public class AccountManagementService
+    {
+        private readonly IHttpClientFactory _httpClientFactory;
+        private readonly ShiKuManager _shiKuManager;
+        private readonly IServiceProvider _provider;
+
+        public AccountManagementService(IServiceProvider provider)
+        {
+            _httpClientFactory = provider.GetRequiredService<IHttpClientFactory>();
+            _shiKuManager = provider.GetRequiredService<ShiKuManager>();
+            _provider = provider;
+        }
+
+        /// <summary>
+        /// 通知服务器退出登录（令牌作废）
+        /// </summary>
+        public async Task<ApiResponse?> RequestLogout(ApiRequest model)
+        {
+            var dict = new Dictionary<string, string>
+            {
+                { "access_token", model.access_token }
+            };
+
+            var signedDict = HttpHelper.Build(dict, false);
+            var query = HttpHelper.AppendParams(Applicate.URLDATA.data.apiUrl + "user/logout", signedDict);
+            var response = await _httpClientFactory.CreateClient("RetryClient").GetAsync(query);
+            return response.IsSuccessStatusCode ? JsonConvert.DeserializeObject<ApiResponse>(await response.Content.ReadAsStringAsync()) : null;
+        }
+
+        /// <summary>
+        /// 登录或注册成功后进入程序：保存账号、记住密码、连接消息服务器、打开主窗口（登录窗口隐藏，退出登录时再显示）
+        /// </summary>
+        public async Task EnterAsync(string account, string password)
+        {
+            Applicate.Access_Token = Applicate.MyAccount.access_token;
+            _provider.GetRequiredService<IAccountInfoRepo>().InsertRange(Applicate.MyAccount, account, password, string.Empty, string.Empty);
+            CredentialManagerHelper.SavePassword(account, password);
+            await _shiKuManager.ConnectAsync();
+            var main = _provider.GetRequiredService<MainWindow>();
+            Application.Current.MainWindow = main;
+            main.Show();
+            _provider.GetRequiredService<LoginWindow>().Hide();
+        }
+
+        /// <summary>
+        /// 退出登录：断开消息连接，清除登录状态，restart 时重启程序回到登录窗口
+        /// </summary>
+        public async Task LogoutAsync(bool restart)
+        {
+            await RequestLogout(new ApiRequest());
+            await _shiKuManager.DisconnectAsync();
+            Applicate.MyAccount = null;
+            Applicate.Access_Token = null;
+            if (restart)
+            {
+                Process.Start(Environment.ProcessPath!);
+                Application.Current.Shutdown();
+            }
+        }
+    }
+}
