@@ -4,6 +4,9 @@ using MiriNo.Models;
 using MiriNo.Services;
 using Xunit;
 
+// The tests share static client state (Applicate, DBSetting.DataFolder), so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MiriNo.Tests;
 
 /// <summary>

@@ -1,6 +1,8 @@
 using AutoMapper;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
+using MiriNo.Enums;
 using MiriNo.Helpers;
 using MiriNo.Models;
 using MiriNo.Models.APIs.RequestModels;
@@ -87,6 +89,8 @@ namespace MiriNo.ViewModels.Pages
                 var friendEntity = _mapper.Map<FriendEntity>(friend);
                 _shiKuManager.SendCancelBlockFriendMsg(friendEntity);
                 BlackList.Remove(friend);
+                // 重新成为好友：好友列表与群发列表加回该好友
+                WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, Friend>(MessengerTypeEnum.BecomeFriend, friend));
 
                 _snackbarService.Show("提示", "移出黑名單成功",
                     ControlAppearance.Success,

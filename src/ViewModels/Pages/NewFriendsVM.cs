@@ -20,6 +20,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Wpf.Ui;
 using Wpf.Ui.Controls;
+using MessageBox = Wpf.Ui.Controls.MessageBox;
 
 namespace MiriNo.ViewModels.Pages
 {
@@ -264,6 +265,7 @@ namespace MiriNo.ViewModels.Pages
             UserId = verifingFriend.UserId,
             NickName = verifingFriend.NickName
           });
+          WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, Friend>(MessengerTypeEnum.BecomeFriend, new Friend { UserId = verifingFriend.UserId, NickName = verifingFriend.NickName }));
           break;
         case 2:
           _shiKuManager.SendAgreeFriendMsg(new()

@@ -122,6 +122,11 @@ public partial class FriendListPage : System.Windows.Controls.Page
     }
 
     /// <summary>
+    /// 选中项交给VM
+    /// </summary>
+    private void FriendGroupTV_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e) => ((FriendListVM)DataContext).SelectedItem = e.NewValue;
+
+    /// <summary>
     /// 增加右键选择
     /// </summary>
     /// <param name="sender"></param>
@@ -223,15 +228,15 @@ public partial class FriendListPage : System.Windows.Controls.Page
                             Header = "发送消息",
                         };
 
-                        // The command is looked up by path on the DataContext of the nearest
-                        // TreeView ancestor. MenuChatCommand, MenuBlackUserCommand and
+                        // The command is looked up by path on the DataContext of the TreeView the
+                        // menu is placed on. MenuChatCommand, MenuBlackUserCommand and
                         // MenuDeleteFriendCommand must exist on that view model.
                         var sendMessageBinding = new Binding
                         {
-                            Path = new PropertyPath("DataContext.MenuChatCommand"),
+                            Path = new PropertyPath("PlacementTarget.DataContext.MenuChatCommand"),
                             RelativeSource = new RelativeSource
                             {
-                                AncestorType = typeof(System.Windows.Controls.TreeView),
+                                AncestorType = typeof(System.Windows.Controls.ContextMenu),
                                 AncestorLevel = 1
                             }
                         };
@@ -263,10 +268,10 @@ public partial class FriendListPage : System.Windows.Controls.Page
 
                         var blackUserBinding = new Binding
                         {
-                            Path = new PropertyPath("DataContext.MenuBlackUserCommand"),
+                            Path = new PropertyPath("PlacementTarget.DataContext.MenuBlackUserCommand"),
                             RelativeSource = new RelativeSource
                             {
-                                AncestorType = typeof(System.Windows.Controls.TreeView),
+                                AncestorType = typeof(System.Windows.Controls.ContextMenu),
                                 AncestorLevel = 1
                             }
                         };
@@ -286,10 +291,10 @@ public partial class FriendListPage : System.Windows.Controls.Page
 
                         var deleteFriendBinding = new Binding
                         {
-                            Path = new PropertyPath("DataContext.MenuDeleteFriendCommand"),
+                            Path = new PropertyPath("PlacementTarget.DataContext.MenuDeleteFriendCommand"),
                             RelativeSource = new RelativeSource
                             {
-                                AncestorType = typeof(System.Windows.Controls.TreeView),
+                                AncestorType = typeof(System.Windows.Controls.ContextMenu),
                                 AncestorLevel = 1
                             }
                         };

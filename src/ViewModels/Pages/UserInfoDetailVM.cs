@@ -1,0 +1,40 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Messaging;
+using MiriNo.Enums;
+using MiriNo.Models;
+using MiriNo.Models.APIs.RequestModels;
+using MiriNo.Models.APIs.ResponseModels;
+using MiriNo.Services;
+using Wpf.Ui;
+using Wpf.Ui.Controls;
+
+namespace MiriNo.ViewModels.Pages
+{
+    /// <summary>
+    /// 用户详情VM：收到 FriendDetailData（用户 id）后加载该用户
+    /// </summary>
+    public partial class UserInfoDetailVM : ObservableObject, IDisposable
+    {
+        private readonly UserInfoDetailService _userInfoDetailService;
+        private readonly ISnackbarService _snackbarService;
+
+        [ObservableProperty]
+        private RequestUserResult.User user;
+
+        public UserInfoDetailVM(IServiceProvider provider)
+        {
+            _userInfoDetailService = provider.GetRequiredService<UserInfoDetailService>();
+            _snackbarService = provider.GetRequiredService<ISnackbarService>();
+            // 页面建好后立刻发送用户 id，所以在构造时同步注册
+            WeakReferenceMessenger.Default.Register<MessengerType<MessengerTypeEnum, string>>(this, async (r, m) =>
+            {
+                if (m.Type != MessengerTypeEnum.FriendDetailData || string.IsNullOrEmpty(m.Value)) return;
+                var res = await _userInfoDetailService.RequestUser(new RequestUserModel { userId = m.Value });
+                if (res?.resultCode == 1) User = res.data;
+                else _snackbarService.Show("注意", res?.resultMsg ?? "响应失败", ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
+            });
+        }
+
+        public void Dispose() => WeakReferenceMessenger.Default.UnregisterAll(this);
+    }
+}
