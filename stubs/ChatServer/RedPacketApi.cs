@@ -1,5 +1,7 @@
-// Stand-in for the chat server: wallet balance, pay keys, payment codes and red packets (send, detail,
+// Stand-in for the chat server: wallet balance, pay PIN, pay keys, payment codes and red packets (send, detail,
 // open, records). Plain in-memory answers; not a real chat server.
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 using static ChatServer.Store;
 
@@ -81,9 +83,20 @@ public static class RedPacketApi
 
         app.MapGet("authkeys/getPayPrivateKey", (HttpRequest r) => r.Auth(u => Ok(new { privateKey = u.payPrivateKey, publicKey = u.payPublicKey })));
 
-        // a one-time code that the next sendRedPacket must carry
+        // payPassword = MD5 hex of the PIN; the old one must match once one is set
+        app.MapGet("user/update/payPassword", (HttpRequest r) => r.Auth(u =>
+        {
+            if (u.payPassword != "" && r.Q("oldPayPassword") != u.payPassword) return Fail(1050104, "原支付密码错误");
+            u.payPassword = r.Q("payPassword");
+            return Ok();
+        }));
+
+        // a one-time code that the next sendRedPacket must carry; mac = base64 HMAC-MD5(key payPassword, userId + salt)
         app.MapGet("transaction/getCode", (HttpRequest r) => r.Auth(u =>
         {
+            if (u.payPassword == "") return Fail(1050105, "请先设置支付密码");
+            if (r.Q("mac") != Convert.ToBase64String(HMACMD5.HashData(Encoding.UTF8.GetBytes(u.payPassword), Encoding.UTF8.GetBytes(u.userId + r.Q("salt")))))
+                return Fail(1050106, "支付密码错误");
             var codeId = NewId();
             Codes.Add(codeId);
             return Ok(new { codeId });

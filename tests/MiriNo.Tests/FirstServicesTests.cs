@@ -1,7 +1,4 @@
-using MiriNo.Helpers;
 using MiriNo.Services;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace MiriNo.Tests;
@@ -100,18 +97,17 @@ public class FirstServicesTests(ServerFixture server)
     {
         var sender = await server.NewUser();
         var receiver = await server.NewUser();
-        // sent through the server's own path (the sending client code is ChatBoxService's)
-        using var http = new HttpClient();
-        async Task<JToken> Get(string path, Dictionary<string, string> query) =>
-            JObject.Parse(await http.GetStringAsync(HttpHelper.AppendParams(server.Url + path, query)))["data"]!;
-        var codeId = (await Get("transaction/getCode", new() { ["access_token"] = sender.access_token }))["codeId"]!.ToString();
-        var data = JsonConvert.SerializeObject(new { type = "1", moneyStr = "5", count = "1", greetings = "hi", toUserId = receiver.userId });
-        var id = (await Get("redPacket/sendRedPacket/v3", new() { ["access_token"] = sender.access_token, ["codeId"] = codeId, ["data"] = data }))["id"]!.ToString();
+        var id = (await WalletTests.SendRaw(server, sender, receiver.userId, "5"))["data"]!["id"]!.ToString();
 
         var service = new RedEnvelopeDetailService(server.Provider);
         var detail = await service.RequestRedEnvelopeDetail(new() { id = id });
         Assert.Equal((1, sender.nickname), (detail!.resultCode, detail.data.packet.userName));
         Assert.Equal(1, (await service.RequestOpenRedEnvelope(new() { id = id }))!.resultCode);
+        // the money moves from the sender's balance to the receiver's
+        var wallet = new MyWalletService(server.Provider);
+        Assert.Equal("105.00", (await wallet.RequestWalletBalance(new()))!.data.balance);
+        Applicate.Access_Token = sender.access_token;
+        Assert.Equal("95.00", (await wallet.RequestWalletBalance(new()))!.data.balance);
 
         var after = await service.RequestRedEnvelopeDetail(new() { id = id });
         Assert.NotEqual(1, after!.resultCode);

@@ -18,11 +18,16 @@ public partial class MyWalletVM : ObservableObject
     private readonly ILogger<MyWalletVM> _logger;
     #region Observable Properties
     [ObservableProperty]
-    public string oldPayPwd;
+    public string oldPayPwd = string.Empty;
     [ObservableProperty]
     public string newPayPwd;
     [ObservableProperty]
     public string confirmedNewPayPwd;
+    /// <summary>
+    /// 钱包余额
+    /// </summary>
+    [ObservableProperty]
+    string balance;
     #endregion
 
     public MyWalletVM(IServiceProvider provider)
@@ -30,9 +35,16 @@ public partial class MyWalletVM : ObservableObject
         _myWalletService = provider.GetRequiredService<MyWalletService>();
         _snackbarService = provider.GetRequiredService<ISnackbarService>();
         _logger = provider.GetRequiredService<ILogger<MyWalletVM>>();
+        _ = LoadBalance();
     }
 
     #region Relay Commands
+    /// <summary>
+    /// 读取钱包余额（打开时与点刷新时）
+    /// </summary>
+    [RelayCommand]
+    async Task LoadBalance() => Balance = (await _myWalletService.RequestWalletBalance(new ApiRequest()))?.data?.balance;
+
     [RelayCommand]
     public async Task ChangePayPwd()
     {

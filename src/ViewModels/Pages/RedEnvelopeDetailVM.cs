@@ -85,9 +85,9 @@ namespace MiriNo.ViewModels.Pages
                         if (redEnvelopeDetailResult.resultCode == 1)
                         {
                             var openRedEnvelopeResult = await _redEnvelopeDetailService.RequestOpenRedEnvelope(new RequestOpenRedEnvelopeModel() { id = m.Value });
-                            // A null open result returns before HasRedEnvelopeRecevied changes or
-                            // the receipt is reported.
-                            if (openRedEnvelopeResult == null) return;
+                            // Only an open with resultCode 1 counts as received; a missing or
+                            // refused open returns before the receipt is reported.
+                            if (openRedEnvelopeResult?.resultCode != 1) return;
                             HasRedEnvelopeRecevied = false;
                             // The sender is built from the raw response data, not from the mapped
                             // RedEnvelopeDetail.

@@ -118,8 +118,6 @@ namespace MiriNo.Views.Controls
             {
                 ChatBoxVM vm = DataContext as ChatBoxVM;
                 DispatcherHelper.UpdateOnUIThread(async () => { await vm.LoadRedEnvelopeReceiveRecordsAsync(); }, System.Windows.Threading.DispatcherPriority.Normal);
-
-                RedEnvelopeReceiveRevordsSV.ScrollChanged += RedEnvelopeReceiveRevordsSV_ScrollChanged;
             }
         }
 
@@ -130,8 +128,6 @@ namespace MiriNo.Views.Controls
             {
                 ChatBoxVM vm = DataContext as ChatBoxVM;
                 DispatcherHelper.UpdateOnUIThread(async () => { await vm.LoadRedEnvelopeSendRecordsAsync(); }, System.Windows.Threading.DispatcherPriority.Normal);
-
-                RedEnvelopeSendRevordsSV.ScrollChanged += RedEnvelopeSendRevordsSV_ScrollChanged;
             }
         }
     }

@@ -1,7 +1,7 @@
 namespace MiriNo.Models.APIs.RequestModels
 {
     /// <summary>
-    /// 请求登录注册模型
+    /// 请求支付码模型
     /// </summary>
     public class RequestGetCodeModel : ApiRequest
     {
