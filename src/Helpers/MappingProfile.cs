@@ -12,5 +12,13 @@ public class MappingProfile : Profile
     public MappingProfile()
     {
         CreateMap<FriendEntity, Friend>().ReverseMap();
+        CreateMap<FriendEntity, FriendInGroup>();
+        CreateMap<VerifingFriendEntity, VerifingFriend>().ReverseMap();
+        CreateMap<Models.APIs.ResponseModels.LoginDevice, Device>();
+        CreateMap<MessageEntity, Message>();
+        CreateMap<Models.APIs.ResponseModels.RequestRedEnvelopeDetailResult, RedEnvelopeDetail>();
+        CreateMap<Models.APIs.ResponseModels.RequestRedEnvelopeDetailResult.RedPacket, Packet>();
+        CreateMap<Models.APIs.ResponseModels.RequestRedEnvelopeDetailResult.Received, Receiver>();
+        CreateMap<string, EmojiFile>().ConvertUsing(s => new EmojiFile(s));
     }
 }

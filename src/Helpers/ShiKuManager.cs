@@ -98,6 +98,7 @@ namespace MiriNo.Helpers
                 Repo.UpdateChangeTip(recalled);
             }
             else Store(msg);
+            if (msg.type == kWCMessageType.RoomDissolve) OnRoomDissolved(msg.FromId);
             var messenger = WeakReferenceMessenger.Default;
             messenger.Send(new MessengerType<MessengerTypeEnum, MessageEntity>(MessengerTypeEnum.ReceiveMessage, msg));
             if (IsFriendNotice(msg))
@@ -108,6 +109,7 @@ namespace MiriNo.Helpers
                 kWCMessageType.RequestAgree or kWCMessageType.RequestFriendDirectly => MessengerTypeEnum.BecomeFriend,
                 kWCMessageType.DeleteFriend or kWCMessageType.BlackFriend => MessengerTypeEnum.DeleteFriendByOthrs,
                 kWCMessageType.RoomInvite => MessengerTypeEnum.GroupInvitation,
+                kWCMessageType.RoomDissolve => MessengerTypeEnum.LeaveGroup,
                 _ => null
             };
             if (type != null)
@@ -146,5 +148,16 @@ namespace MiriNo.Helpers
         /// </summary>
         public Task<MessageEntity> ReceivedRedPack(FriendEntity sender, string myNickname) =>
             SendTo(kWCMessageType.Remind, sender, $"{myNickname}领取了{sender.NickName}的红包");
+
+        #region 群管理
+        /// <summary>
+        /// 群被解散：删除本地的群与聊天记录
+        /// </summary>
+        private void OnRoomDissolved(string roomId)
+        {
+            provider.GetRequiredService<IFriendRepo>().DeleteByUserId(new FriendEntity { UserId = roomId });
+            Repo.DeleteTable(new MessageEntity { FromId = roomId });
+        }
+        #endregion
     }
 }

@@ -11,5 +11,9 @@ namespace MiriNo.Models
         public string type { get; set; }
         public string status { get; set; }
         public string remark { get; set; }
+        /// <summary>
+        /// 定时任务只执行一次（1）
+        /// </summary>
+        public string cronOnly { get; set; }
     }
 }

@@ -19,6 +19,10 @@ namespace MiriNo.Models
         Remind = 10,
         Withdraw = 11,
         RoomIsVerify = 12,
+        /// <summary>
+        /// 邀请入群（群消息，被邀请的人也收到）
+        /// </summary>
+        RoomInvite = 13,
         AudioChatCancel = 20,
         AudioChatEnd = 21,
         VideoChatCancel = 22,
@@ -34,6 +38,10 @@ namespace MiriNo.Models
         AudioMeetingInvite = 130,
         VideoMeetingInvite = 131,
         TYPE_SECURE_LOST_KEY = 140,
+        /// <summary>
+        /// 群被解散（信令，成员收到后删除本地的群）
+        /// </summary>
+        RoomDissolve = 150,
         FriendRequest = 500,
         RequestAgree = 501,
         RequestRefuse = 502,

@@ -63,6 +63,7 @@ namespace MiriNo.Repositories
             kWCMessageType.Image => "[图片]",
             kWCMessageType.Gif => "[动画表情]",
             kWCMessageType.Video => "[视频]",
+            kWCMessageType.File => "[文件]",
             kWCMessageType.History => "[聊天记录]",
             kWCMessageType.RedPacket => "[红包]",
             kWCMessageType.TRANSFER => "[转账]",

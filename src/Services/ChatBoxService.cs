@@ -214,7 +214,7 @@ namespace MiriNo.Services
 
 
         /// <summary>
-        /// 讓群管理員及賦予的用戶有權設定是否能夠被禁言
+        /// 邀请成员入群（text 为用户 id，逗号分隔）
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
@@ -258,7 +258,7 @@ namespace MiriNo.Services
                 { "userId", model.userId },
             };
             // This is the only request in the class that logs its route before the call.
-            _logger.LogDebug("user/getOnLine");
+            _logger?.LogDebug("user/getOnLine");
 
             dic = HttpHelper.Build(dic);
             var url = HttpHelper.AppendParams(Applicate.URLDATA.data.apiUrl + "user/getOnLine", dic);
@@ -903,9 +903,7 @@ namespace MiriNo.Services
         /// <param name="allowSpeakCourse"></param>
         public void UpdateAllowMemberCourse(String userId, int allowSpeakCourse)
         {
-            // See the note above: this writes the conference field, not a separate speak-course
-            // field.
-            _friendRepo.UpdateAllowConference(userId, allowSpeakCourse);
+            _friendRepo.UpdateAllowSpeakCourse(userId, allowSpeakCourse);
         }
 
 
@@ -977,9 +975,7 @@ namespace MiriNo.Services
         /// <param name="allowSendCard"></param>
         public void UpdateAllowMemeberDirectMessage(String userId, int allowSendCard)
         {
-            // Writes through UpdateAllowUploadFile, so the send-card setting is stored in the same
-            // local field as the upload setting.
-            _friendRepo.UpdateAllowUploadFile(userId, allowSendCard);
+            _friendRepo.UpdateAllowSendCard(userId, allowSendCard);
         }
 
         /// <summary>
@@ -1286,12 +1282,14 @@ namespace MiriNo.Services
             return null!;
         }
 
+        byte[] _privateKey;
+
         /// <summary>
-        /// Always returns null; nothing is read.
+        /// 支付私钥：RequestPrivateKey 取回或 RequestUploadPayKey 上传后才有，之前为 null
         /// </summary>
         public byte[] GetPrivateKey()
         {
-            return null!;
+            return _privateKey;
         }
 
 
@@ -1319,6 +1317,7 @@ namespace MiriNo.Services
             if (responseMessage.IsSuccessStatusCode)
             {
                 var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
+                if (result?.resultCode == 1) _privateKey = Convert.FromBase64String(model.privateKey);
                 return result!;
             }
             return null!;
@@ -1343,6 +1342,7 @@ namespace MiriNo.Services
             if (responseMessage.IsSuccessStatusCode)
             {
                 var result = JsonConvert.DeserializeObject<ApiResponse<RequestPrivateKeyResult>?>(await responseMessage.Content.ReadAsStringAsync());
+                if (!string.IsNullOrEmpty(result?.data?.privateKey)) _privateKey = Convert.FromBase64String(result.data.privateKey);
                 return result!;
             }
             return null!;
@@ -1768,5 +1768,51 @@ namespace MiriNo.Services
             }
             return null!;
         }
+
+        #region 聊天
+        /// <summary>
+        /// 分页加载聊天记录（由新到旧）
+        /// </summary>
+        public List<MessageEntity> LoadRecordMsg(MessageEntity entity, int pageIndex, int pageSize)
+        {
+            return _messageRepo.LoadRecordMsg(entity, pageIndex, pageSize);
+        }
+
+        /// <summary>
+        /// 消息改为提示（撤回）
+        /// </summary>
+        public int UpdateChangeTip(MessageEntity entity)
+        {
+            return _messageRepo.UpdateChangeTip(entity);
+        }
+
+        /// <summary>
+        /// 修改好友或群的聊天属性（type 1 置顶 2 免打扰）
+        /// </summary>
+        /// <param name="model"></param>
+        /// <returns></returns>
+        public async Task<ApiResponse?> RequestFriendSettings(RequestFriendSettingsModel model)
+        {
+            var dic = new Dictionary<string, string>
+            {
+                { "access_token", model.access_token },
+                { "userId", model.userId },
+                { "toUserId", model.friend.UserId },
+                { "type", model.type.ToString() },
+                { "offlineNoPushMsg", model.offlineNoPushMsg.ToString() },
+            };
+            dic = HttpHelper.Build(dic);
+            var url = HttpHelper.AppendParams(Applicate.URLDATA.data.apiUrl + "friends/settings", dic);
+            var client = _httpClientFactory.CreateClient("RetryClient");
+            HttpResponseMessage responseMessage = await client.GetAsync(url);
+
+            if (responseMessage.IsSuccessStatusCode)
+            {
+                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
+                return result!;
+            }
+            return null!;
+        }
+        #endregion
     }
 }

@@ -12,6 +12,7 @@ namespace Wpf.Ui;
 
 public interface ISnackbarService
 {
+    void SetSnackbarPresenter(SnackbarPresenter presenter);
     void Show(string title, string message, ControlAppearance appearance, IconElement? icon, TimeSpan timeout);
 }
 
@@ -25,6 +26,7 @@ public class SnackbarService : ISnackbarService
 
 public interface IContentDialogService
 {
+    void SetDialogHost(ContentPresenter host);
     ContentPresenter? GetDialogHost();
 }
 

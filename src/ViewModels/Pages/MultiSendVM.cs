@@ -7,10 +7,10 @@ using CommunityToolkit.Mvvm.Messaging;
 using MiriNo.Enums;
 using MiriNo.Helpers;
 using MiriNo.Models;
-using MiriNo.Models.Events;
+using MiriNo.Models.APIs.RequestModels;
+using MiriNo.Models.APIs.ResponseModels;
 using MiriNo.Resources;
 using MiriNo.Services;
-using MiriNo.ViewModels.Views;
 using MiriNo.Views.Pages;
 using MiriNo.Views.Windows;
 
@@ -19,7 +19,6 @@ using Microsoft.Extensions.Logging;
 
 using Newtonsoft.Json;
 
-using PBMessage.ProtocEntitys;
 
 using System;
 using System.Collections.Generic;
@@ -35,6 +34,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 
+using Wpf.Ui;
 using Wpf.Ui.Controls;
 
 using Button = System.Windows.Controls.Button;
@@ -54,6 +54,7 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
     private readonly AvatarService _avatarService = provider.GetRequiredService<AvatarService>();
     private readonly IMapper _mapper = provider.GetRequiredService<IMapper>();
     private readonly ILogger<MultiSendVM> _logger = provider.GetRequiredService<ILogger<MultiSendVM>>();
+    private readonly ISnackbarService _snackbarService = provider.GetRequiredService<ISnackbarService>();
 
     [ObservableProperty]
     private ChatBoxPage chatBoxPage = null!;
@@ -75,8 +76,23 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
     [ObservableProperty]
     private Visibility isShowMultiSendRecordsBadge = Visibility.Collapsed;
 
+    /// <summary>
+    /// 加载好友与群、建树、开始接收消息，并准备群发输入框与记录页
+    /// </summary>
     public async Task InitializeAsync()
     {
+        ChatBoxPage = _provider.GetRequiredService<ChatBoxPage>();
+        ((ChatBoxVM)ChatBoxPage.DataContext).IsMultiSend = true;
+        MultiSendRecordsPage = _provider.GetRequiredService<MultiSendRecordsPage>();
+        var (friends, groups) = await _multiSendService.LoadFriendsAndGroups();
+        MultiSendFriendList = [.. _mapper.Map<List<Friend>>(friends)];
+        MultiSendGroupList = [.. _mapper.Map<List<Friend>>(groups)];
+        InitializeTreeViewData();
+        MessengerRegister();
+        foreach (var f in MultiSendFriendList.Concat(MultiSendGroupList))
+        {
+            f.Avatar = await _avatarService.LoadAvatarAsync(f);
+        }
     }
 
     /// <summary>
@@ -205,8 +221,7 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
                 {
                     DispatcherHelper.UpdateOnUIThreadAsync(() =>
                     {
-                        // The badge is only ever made visible here; nothing in this class
-                        // collapses it again.
+                        // Opening the records (OnIsShowMultiSendRecordsChanged) collapses it again.
                         IsShowMultiSendRecordsBadge = Visibility.Visible;
                     });
                 }
@@ -224,6 +239,7 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
         if (_isFirstTime)
         {
             _isFirstTime = false;
+            _ = InitializeAsync();
         }
     }
 
@@ -301,6 +317,68 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
 
         return result;
     }
+
+    #region 群发记录
+
+    /// <summary>
+    /// 记录页是否打开；打开时清除角标并加载
+    /// </summary>
+    [ObservableProperty]
+    private bool isShowMultiSendRecords;
+
+    /// <summary>
+    /// true 看群的群发记录，false 看好友的
+    /// </summary>
+    [ObservableProperty]
+    private bool isRoomRecords;
+
+    [ObservableProperty]
+    private ObservableCollection<RequestMultiSendResult> multiSendRecords = [];
+
+    [ObservableProperty]
+    private RequestMultiSendResult selectedMultiSendRecord;
+
+    /// <summary>
+    /// 选中记录的时间与接收者
+    /// </summary>
+    [ObservableProperty]
+    private string multiSendRecordDetail;
+
+    partial void OnIsShowMultiSendRecordsChanged(bool value)
+    {
+        if (!value) return;
+        IsShowMultiSendRecordsBadge = Visibility.Collapsed;
+        _ = LoadMultiSendRecordsAsync();
+    }
+
+    partial void OnIsRoomRecordsChanged(bool value) => _ = LoadMultiSendRecordsAsync();
+
+    partial void OnSelectedMultiSendRecordChanged(RequestMultiSendResult value)
+    {
+        MultiSendRecordDetail = null;
+        if (value != null) _ = LoadMultiSendRecordDetailAsync(value);
+    }
+
+    private async Task LoadMultiSendRecordsAsync()
+    {
+        var res = await _multiSendService.RequestMultiSendRecords(new RequestMultiSendRecordsModel { isRoom = IsRoomRecords ? 1 : 0 });
+        if (Succeeded(res)) MultiSendRecords = [.. res.data];
+    }
+
+    private async Task LoadMultiSendRecordDetailAsync(RequestMultiSendResult record)
+    {
+        var res = await _multiSendService.RequestGetSendMsgRecord(new RequestGetSendMsgRecordModel { id = record.id });
+        if (Succeeded(res)) MultiSendRecordDetail = $"{TimeHelper.FromatTime(record.time, "yyyy-MM-dd HH:mm")} 发给：{res.data.names}";
+    }
+
+    private bool Succeeded(ApiResponse? res)
+    {
+        if (res?.resultCode == 1) return true;
+        _snackbarService.Show("注意", res?.resultMsg ?? "响应失败", ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
+        return false;
+    }
+
+    #endregion
 
     #region 私有方法
 

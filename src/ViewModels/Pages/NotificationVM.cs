@@ -36,6 +36,9 @@ namespace MiriNo.ViewModels.Pages
             _memoryCache = provider?.GetService<IMemoryCache>();
             _snackbarService = provider?.GetService<ISnackbarService>();
             _logger = provider?.GetService<ILogger<NotificationVM>>();
+            // 页面打开时读取各项自动回复与问候
+            foreach (var type in Enum.GetValues<AutoReplyEnum>()) _ = RequestAutoReplyContent(type);
+            _ = RequestGreetingAutoReplyMessage();
         }
 
         /// <summary>自动回复开关</summary>

@@ -4,7 +4,6 @@ using MiriNo.Helpers;
 using MiriNo.Models;
 using MiriNo.ViewModels;
 using MiriNo.ViewModels.Pages;
-using MiriNo.ViewModels.UserControls;
 using MiriNo.Views.UserControls;
 using Wpf.Ui.Controls;
 using TextBox = Wpf.Ui.Controls.TextBox;

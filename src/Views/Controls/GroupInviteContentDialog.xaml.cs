@@ -43,16 +43,12 @@ public partial class GroupInviteContentDialog : ContentDialog
                 Header = "查看详情",
                 CommandParameter = ((FrameworkElement)((ContextMenu)sender).PlacementTarget).DataContext
             };
-            // The command is looked up on the DataContext of the nearest VirtualizingItemsControl
-            // ancestor, not on the row's own item.
+            // The command is looked up on the dialog's DataContext, not on the row's own item (a
+            // context menu sits outside the dialog's visual tree).
             Binding binding = new Binding
             {
                 Path = new PropertyPath("DataContext.MenuUserInfoDetailCommand"),
-                RelativeSource = new RelativeSource()
-                {
-                    AncestorType = typeof(VirtualizingItemsControl),
-                    AncestorLevel = 1
-                }
+                Source = this
             };
             item.SetBinding(MenuItem.CommandProperty, binding);
             contextMenu.Items.Add(item);

@@ -94,17 +94,13 @@ namespace MiriNo.Views.Controls
                 // role and on the clicked member.
                 cm.Items.Clear();
 
-                // Every command receives the clicked RoomMember. It is taken from the DataContext
-                // of the nearest VirtualizingItemsControl ancestor.
+                // Every command receives the clicked RoomMember. The command is looked up on
+                // the dialog's DataContext (a context menu sits outside the dialog's visual tree).
                 Wpf.Ui.Controls.MenuItem detailMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = "查看详情", CommandParameter = ((FrameworkElement)cm.PlacementTarget).DataContext };
                 System.Windows.Data.Binding detailMenubind = new System.Windows.Data.Binding()
                 {
                     Path = new PropertyPath("DataContext.MenuUserInfoDetailCommand"),
-                    RelativeSource = new System.Windows.Data.RelativeSource()
-                    {
-                        AncestorType = typeof(VirtualizingItemsControl),
-                        AncestorLevel = 1
-                    }
+                    Source = this
                 };
                 System.Windows.Data.BindingOperations.SetBinding(detailMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, detailMenubind);
                 cm.Items.Add(detailMenuItem);
@@ -117,11 +113,7 @@ namespace MiriNo.Views.Controls
                     System.Windows.Data.Binding transferGroupOwnerMenubind = new System.Windows.Data.Binding()
                     {
                         Path = new PropertyPath("DataContext.MenuTransferGroupOwnerCommand"),
-                        RelativeSource = new System.Windows.Data.RelativeSource()
-                        {
-                            AncestorType = typeof(VirtualizingItemsControl),
-                            AncestorLevel = 1
-                        }
+                        Source = this
                     };
                     System.Windows.Data.BindingOperations.SetBinding(transferGroupOwnerMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, transferGroupOwnerMenubind);
                     cm.Items.Add(transferGroupOwnerMenuItem);
@@ -136,11 +128,7 @@ namespace MiriNo.Views.Controls
                     System.Windows.Data.Binding assignGroupAdminMenubind = new System.Windows.Data.Binding()
                     {
                         Path = new PropertyPath("DataContext.MenuAssignGroupAdminCommand"),
-                        RelativeSource = new System.Windows.Data.RelativeSource()
-                        {
-                            AncestorType = typeof(VirtualizingItemsControl),
-                            AncestorLevel = 1
-                        }
+                        Source = this
                     };
                     System.Windows.Data.BindingOperations.SetBinding(assignGroupAdminMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, assignGroupAdminMenubind);
                     cm.Items.Add(assignGroupAdminMenuItem);
@@ -155,11 +143,7 @@ namespace MiriNo.Views.Controls
                     System.Windows.Data.Binding assignGroupnIvisibleUserMenubind = new System.Windows.Data.Binding()
                     {
                         Path = new PropertyPath("DataContext.MenuAssignGroupnIvisibleUserCommand"),
-                        RelativeSource = new System.Windows.Data.RelativeSource()
-                        {
-                            AncestorType = typeof(VirtualizingItemsControl),
-                            AncestorLevel = 1
-                        }
+                        Source = this
                     };
                     System.Windows.Data.BindingOperations.SetBinding(assignGroupnIvisibleUserMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, assignGroupnIvisibleUserMenubind);
                     cm.Items.Add(assignGroupnIvisibleUserMenuItem);
@@ -174,11 +158,7 @@ namespace MiriNo.Views.Controls
                         System.Windows.Data.Binding Deletebind = new System.Windows.Data.Binding()
                         {
                             Path = new PropertyPath("DataContext.DeleteGroupMemberCommand"),
-                            RelativeSource = new System.Windows.Data.RelativeSource()
-                            {
-                                AncestorType = typeof(VirtualizingItemsControl),
-                                AncestorLevel = 1
-                            }
+                            Source = this
                         };
                         System.Windows.Data.BindingOperations.SetBinding(DeleteMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, Deletebind);
                         cm.Items.Add(DeleteMenuItem);

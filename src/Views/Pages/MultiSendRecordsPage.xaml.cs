@@ -6,9 +6,11 @@ namespace MiriNo.Views.Pages;
 public partial class MultiSendRecordsPage : System.Windows.Controls.Page
 {
     /// <summary>
-    /// This constructor takes no service provider, so no view model is set here.
+    /// This constructor takes no service provider, so the view model (MultiSendVM) comes from App.GetService.
     /// </summary>
     public MultiSendRecordsPage()
     {
+        DataContext = App.GetService<ViewModels.Pages.MultiSendVM>();
+        InitializeComponent();
     }
 }

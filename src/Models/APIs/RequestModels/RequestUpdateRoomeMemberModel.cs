@@ -1,14 +1,14 @@
 namespace MiriNo.Models.APIs.RequestModels
 {
     /// <summary>
-    /// 设置入群欢迎模型
+    /// 邀请成员入群模型
     /// </summary>
     public class RequestUpdateRoomeMemberModel:ApiRequest
     {
-        /// <summary>
-        /// The welcome text for the room.
-        /// </summary>
         public string roomId {  get; set; }
+        /// <summary>
+        /// 被邀请的用户 id，逗号分隔
+        /// </summary>
         public string text {  get; set; }
     }
 }

@@ -48,6 +48,7 @@ namespace MiriNo.Models.APIs.ResponseModels
     /// </summary>
     public class RequestSendRedEnvelopeResult
     {
+        public string id { get; set; }
     }
 
     /// <summary>
@@ -55,6 +56,7 @@ namespace MiriNo.Models.APIs.ResponseModels
     /// </summary>
     public class RequestPrivateKeyResult
     {
+        public string privateKey { get; set; }
     }
 
     /// <summary>
