@@ -119,6 +119,12 @@ namespace MiriNo.Helpers
         private void Store(MessageEntity msg)
         {
             if (!Repo.IsVisibleMsg(msg)) return;
+            // 聊天对象（好友或群）本地还没有时先建一行，最后消息与未读数才有处可记
+            var friends = provider.GetRequiredService<IFriendRepo>();
+            var mine = msg.FromId == Applicate.MyAccount.userId;
+            var chatId = mine ? msg.ToId : msg.FromId;
+            if (friends.GetByUserId(chatId) == null)
+                friends.InsertOrUpdate(new FriendEntity { UserId = chatId, NickName = mine || msg.isGroup == 1 ? msg.toUserName : msg.fromUserName, IsGroup = msg.isGroup });
             Repo.InsertData(msg);
             Repo.UpdateLastSend(msg);
         }

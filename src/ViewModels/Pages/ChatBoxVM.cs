@@ -1201,7 +1201,12 @@ namespace MiriNo.ViewModels.Pages
             var friends = multiSendVM.GetSelectedFriends();
             var groups = multiSendVM.GetSelectedGroups();
             if (friends.Count + groups.Count == 0)
+            {
                 _snackbarService.Show("注意", "请选择群发对象", ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
+                // 没发出的文字放回输入框
+                if (type == kWCMessageType.Text) InputBoxText = content;
+                return null;
+            }
             var sent = false;
             foreach (var (list, isGroup) in new[] { (friends, false), (groups, true) })
             {
