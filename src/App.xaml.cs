@@ -36,7 +36,6 @@ public partial class App : Application
         services.AddSingleton<ISnackbarService, SnackbarService>();
         services.AddSingleton<IContentDialogService, ContentDialogService>();
         services.AddSingleton<INavigationService, NavigationService>();
-        services.AddSingleton<IPageService, PageService>();
         services.AddAutoMapper(cfg => cfg.AddProfile<MappingProfile>());
         services.AddMemoryCache();
         services.AddHttpClient("RetryClient");
@@ -50,7 +49,14 @@ public partial class App : Application
     protected override async void OnStartup(StartupEventArgs e)
     {
         await _host.StartAsync();
-        await ConfigService.LoadAsync(Settings.Default.ServerUrl);
+        var config = await ConfigService.LoadAsync(Settings.Default.ServerUrl);
+        if (!config.IsSuccess)
+        {
+            // 没有服务器配置什么都做不了：提示原因后退出
+            MessageBox.Show(config.ErrorMessage, "MiriNo");
+            Shutdown();
+            return;
+        }
         GetService<LoginWindow>()!.Show();
     }
 

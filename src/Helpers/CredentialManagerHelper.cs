@@ -5,7 +5,7 @@ namespace MiriNo.Helpers
     /// </summary>
     public static class CredentialManagerHelper
     {
-        private static readonly string FilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MiriNo", "credential.txt");
+        private static string FilePath => Path.Combine(DataFolder, "credential.txt");
 
         /// <summary>
         /// 保存账号与密码

@@ -41,7 +41,7 @@ namespace MiriNo.Services
         }
 
         /// <summary>
-        /// 登录或注册成功后进入程序：保存账号、记住密码、连接消息服务器、打开主窗口（登录窗口隐藏，退出登录时再显示）
+        /// 登录或注册成功后进入程序：保存账号、记住密码、连接消息服务器、打开主窗口并隐藏登录窗口
         /// </summary>
         public async Task EnterAsync(string account, string password)
         {

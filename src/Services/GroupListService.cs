@@ -50,7 +50,7 @@ namespace MiriNo.Services
         /// </summary>
         public FriendEntity SaveGroup(RequestRoomResult room)
         {
-            var group = new FriendEntity { UserId = room.jid, NickName = room.name, Description = room.desc, IsGroup = 1 };
+            var group = new FriendEntity { UserId = room.jid, NickName = room.name, Description = room.desc, IsGroup = 1, Status = 2 };
             _friendRepo.InsertOrUpdate(group);
             return group;
         }

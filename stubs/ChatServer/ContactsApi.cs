@@ -142,6 +142,7 @@ public static class ContactsApi
             json["remarkName"] = Rel(u.userId, v.userId).remarkName;
             json["describe"] = Rel(u.userId, v.userId).describe;
             json["onlinestate"] = ImHub.IsOnline(v.userId) ? 1 : 0;
+            foreach (var (k, p) in v.products) json[k] = Node(p);
             return Ok(json);
         }));
 

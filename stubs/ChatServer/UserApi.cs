@@ -86,8 +86,8 @@ public static class UserApi
         app.MapGet("user/setUserProductAccount", (HttpRequest r) => r.Auth(u =>
         {
             if (!Users.TryGetValue(r.Q("toUserId"), out var to)) return Fail(1010103, "账号不存在");
-            var p = new { productName = r.Q("productName"), account = r.Q("account") };
-            to.products[p.productName] = p;
+            var p = new { account = r.Q("account"), level = 0 };
+            to.products[r.Q("productName")] = p;
             return Ok(p);
         }));
     }

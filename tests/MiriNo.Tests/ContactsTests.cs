@@ -124,10 +124,12 @@ public class ContactsTests
     }
 
     [Fact]
-    public async Task User_detail_shows_the_user()
+    public async Task User_detail_shows_the_user_and_its_linked_products()
     {
         var (_, b) = await Friends();
+        await new HttpClient().GetStringAsync($"{Applicate.URLDATA.data.apiUrl}user/setUserProductAccount?access_token={Applicate.Access_Token}&toUserId={b.userId}&productName=at&account=x1");
         var user = (await new UserInfoDetailService(provider).RequestUser(new RequestUserModel { userId = b.userId }))!.data;
         Assert.Equal((b.userId, b.nickname), (user.userId.ToString(), user.nickname));
+        Assert.Equal(("x1", 0, null), (user.at.account, user.at.level, user.e68));
     }
 }

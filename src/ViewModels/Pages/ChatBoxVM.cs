@@ -496,7 +496,7 @@ namespace MiriNo.ViewModels.Pages
             if (await new SendRedEnvelopeContentDialog(_contentDialogService.GetDialogHost()) { DataContext = this }.ShowAsync() != ContentDialogResult.Primary) return;
             if (p.Money <= 0 || p.Count <= 0)
             {
-                _snackbarService.Show("注意", "金额和个数必须大于0", ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
+                Warn("金额和个数必须大于0");
                 return;
             }
             var balance = await _chatBoxService.RequestWalletBalance(new ApiRequest());
@@ -637,7 +637,6 @@ namespace MiriNo.ViewModels.Pages
             {
                 if (m.Type == MessengerTypeEnum.LeaveGroup && m.Value.UserId == SelectedFriend?.UserId) SelectedFriend = null;
             });
-            // 其他功能（群管理、红包、群发）的初始化加在这里
         }
 
         public void Dispose()
@@ -717,12 +716,13 @@ namespace MiriNo.ViewModels.Pages
                 _pageIndex = 0;
                 Messages.Clear();
                 ReplyMessage = null;
-                NoticeMarquee = OnlineText = null;
+                NoticeMarquee = OnlineText = Remark = null;
                 GroupMembers = null;
                 IsEnableInput = SelectedFriend != null;
+                // 正在聊天的对象（其消息不计未读）随打开的聊天改变，关闭时清空
+                Applicate.ChatJid = SelectedFriend?.UserId;
                 if (SelectedFriend == null) return;
                 var id = SelectedFriend.UserId;
-                Applicate.ChatJid = id;
                 await LoadMoreMessagesAsync();
                 var friend = _friendRepo.GetByUserId(id);
                 _isMuted = friend?.Nodisturb == 1;
@@ -781,7 +781,8 @@ namespace MiriNo.ViewModels.Pages
                 _pageIndex++;
                 IsDisableScrollLoad = list.Count < LoadCnt;
                 var top = Messages.FirstOrDefault();
-                foreach (var e in list) Messages.Insert(0, ToMessage(e));
+                // 打开后新收发的消息使页往后移，已显示的不再插入
+                foreach (var e in list.Where(e => Messages.All(m => m.MessageId != e.messageId))) Messages.Insert(0, ToMessage(e));
                 ScrollToMessage = top ?? Messages.LastOrDefault();
                 if (ScrollToMessage != null) ScrollBehavior?.ScrollTo(ScrollToMessage);
             }
@@ -836,13 +837,13 @@ namespace MiriNo.ViewModels.Pages
         }
 
         /// <summary>
-        /// 发出一条消息，发给当前聊天对象的同时显示
+        /// 发出一条消息，发给当前聊天对象的同时显示（objectId：入群邀请确认的对象）
         /// </summary>
-        async Task<MessageEntity> Send(kWCMessageType type, string content, Friend to = null, string fileName = null)
+        async Task<MessageEntity> Send(kWCMessageType type, string content, Friend to = null, string fileName = null, string objectId = null)
         {
             if (IsMultiSend) return await MultiSend(type, content);
             to ??= SelectedFriend;
-            var entity = await _welleTecManager.SendMessage(new MessageEntity { type = type, content = content, fileName = fileName, toUserId = to.UserId, toUserName = to.NickName, isGroup = to.IsGroup });
+            var entity = await _welleTecManager.SendMessage(new MessageEntity { type = type, content = content, fileName = fileName, objectId = objectId, toUserId = to.UserId, toUserName = to.NickName, isGroup = to.IsGroup });
             if (to.UserId == SelectedFriend?.UserId && type != kWCMessageType.Withdraw) Append(entity);
             RefreshChatList();
             return entity;
@@ -856,9 +857,12 @@ namespace MiriNo.ViewModels.Pages
         bool IsOk(ApiResponse response)
         {
             if (response?.resultCode == 1) return true;
-            _snackbarService.Show("注意", response?.resultMsg ?? "响应失败", ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
+            Warn(response?.resultMsg ?? "响应失败");
             return false;
         }
+
+        void Warn(string msg) =>
+            _snackbarService.Show("注意", msg, ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
 
         /// <summary>
         /// 发送输入框文本（有回复对象时引用它）
@@ -1179,10 +1183,15 @@ namespace MiriNo.ViewModels.Pages
         }
 
         [RelayCommand]
-        void ShowUserInfo()
+        void ShowUserInfo() => OpenUserInfo(SelectedFriend.UserId);
+
+        /// <summary>
+        /// 在用户详情弹窗中查看该用户（聊天对象、群成员）
+        /// </summary>
+        void OpenUserInfo(string userId)
         {
             IsUserInfoDetailFlyoutFlyoutOpen = true;
-            WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, string>(MessengerTypeEnum.FriendDetailData, SelectedFriend.UserId));
+            WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, string>(MessengerTypeEnum.FriendDetailData, userId));
         }
         #endregion 聊天
 
@@ -1202,7 +1211,7 @@ namespace MiriNo.ViewModels.Pages
             var groups = multiSendVM.GetSelectedGroups();
             if (friends.Count + groups.Count == 0)
             {
-                _snackbarService.Show("注意", "请选择群发对象", ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
+                Warn("请选择群发对象");
                 // 没发出的文字放回输入框
                 if (type == kWCMessageType.Text) InputBoxText = content;
                 return null;
@@ -1241,9 +1250,6 @@ namespace MiriNo.ViewModels.Pages
         string RoomId => SelectedFriend.UserId;
 
         RoomMember Me => GroupMembers?.FirstOrDefault(m => m.UserId == Applicate.MyAccount.userId);
-
-        void GroupWarn(string msg) =>
-            _snackbarService.Show("注意", msg, ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
 
         /// <summary>
         /// 角色决定能否管理群与切换机器人
@@ -1443,7 +1449,7 @@ namespace MiriNo.ViewModels.Pages
         {
             if (!IsGroupManager && !IsAllowShowGroupMamberChecked)
             {
-                GroupWarn("群主已关闭查看群成员");
+                Warn("群主已关闭查看群成员");
                 return;
             }
             var members = await _chatBoxService.RequestRoomMember(new RequestRoomMemberModel { roomId = RoomId });
@@ -1458,11 +1464,7 @@ namespace MiriNo.ViewModels.Pages
         /// 在用户详情弹窗中查看成员（成员菜单、入群邀请菜单）
         /// </summary>
         [RelayCommand]
-        void MenuUserInfoDetail(RoomMember member)
-        {
-            IsUserInfoDetailFlyoutFlyoutOpen = true;
-            WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, string>(MessengerTypeEnum.FriendDetailData, member.UserId));
-        }
+        void MenuUserInfoDetail(RoomMember member) => OpenUserInfo(member.UserId);
 
         [RelayCommand]
         async Task MenuTransferGroupOwner(RoomMember member)
@@ -1521,7 +1523,7 @@ namespace MiriNo.ViewModels.Pages
         {
             if (!IsGroupManager && !IsAllowMemberInviteFriendChecked)
             {
-                GroupWarn("群主已关闭成员邀请好友");
+                Warn("群主已关闭成员邀请好友");
                 return;
             }
             var inGroup = GroupMembers?.Select(m => m.UserId).ToHashSet() ?? [];
@@ -1536,16 +1538,8 @@ namespace MiriNo.ViewModels.Pages
                 return;
             }
             var me = Applicate.MyAccount.nickname;
-            Append(await _welleTecManager.SendMessage(new MessageEntity
-            {
-                type = kWCMessageType.RoomIsVerify,
-                content = $"{me} 想邀请 {string.Join("、", invite.Select(m => m.NickName))} 加入群聊，等待群主确认",
-                objectId = JsonConvert.SerializeObject(new GroupInviteMessage { InviterName = me, Members = invite }),
-                toUserId = RoomId,
-                toUserName = SelectedFriend.NickName,
-                isGroup = 1,
-            }));
-            RefreshChatList();
+            await Send(kWCMessageType.RoomIsVerify, $"{me} 想邀请 {string.Join("、", invite.Select(m => m.NickName))} 加入群聊，等待群主确认",
+                objectId: JsonConvert.SerializeObject(new GroupInviteMessage { InviterName = me, Members = invite }));
         }
 
         [RelayCommand]
@@ -1575,7 +1569,7 @@ namespace MiriNo.ViewModels.Pages
             if (SelectedMessage is not { Type: kWCMessageType.RoomIsVerify } message) return;
             if (!IsGroupManager)
             {
-                GroupWarn("只有群主和管理员可以确认邀请");
+                Warn("只有群主和管理员可以确认邀请");
                 return;
             }
             GroupInviteMessage = JsonConvert.DeserializeObject<GroupInviteMessage>(GetEntity(message).objectId);
@@ -1643,7 +1637,7 @@ namespace MiriNo.ViewModels.Pages
         {
             if (Role == RoomMemberRoleEnum.Owner)
             {
-                GroupWarn("群主请先转让群主或解散群聊");
+                Warn("群主请先转让群主或解散群聊");
                 return;
             }
             var group = SelectedFriend;
@@ -1660,7 +1654,7 @@ namespace MiriNo.ViewModels.Pages
         {
             if (Role != RoomMemberRoleEnum.Owner)
             {
-                GroupWarn("只有群主可以解散群聊");
+                Warn("只有群主可以解散群聊");
                 return;
             }
             var group = SelectedFriend;
@@ -1738,7 +1732,7 @@ namespace MiriNo.ViewModels.Pages
             }
             if (string.IsNullOrWhiteSpace(AddRoomRobotKey) || string.IsNullOrWhiteSpace(AddRoomRobotValue))
             {
-                GroupWarn("关键字和回复内容不能为空");
+                Warn("关键字和回复内容不能为空");
                 return;
             }
             var type = ((int)SelectedAddRoomRobotType).ToString();
@@ -1755,7 +1749,5 @@ namespace MiriNo.ViewModels.Pages
                 RoomRobotList.Remove(robot);
         }
         #endregion 机器人
-
-        // 群管理、红包、群发等在此之后各加自己的 #region
     }
 }

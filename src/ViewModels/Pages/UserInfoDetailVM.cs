@@ -19,7 +19,14 @@ namespace MiriNo.ViewModels.Pages
         private readonly ISnackbarService _snackbarService;
 
         [ObservableProperty]
+        [NotifyPropertyChangedFor(nameof(VipLevels))]
         private RequestUserResult.User user;
+
+        /// <summary>
+        /// 已关联产品的VIP等级，如 "QM0"
+        /// </summary>
+        public IEnumerable<string> VipLevels => new[] { ("QM", User?.at), ("LW", User?.e68), ("QY", User?.qy), ("TH", User?.l8) }
+            .Where(p => p.Item2 != null).Select(p => p.Item1 + p.Item2.level);
 
         public UserInfoDetailVM(IServiceProvider provider)
         {
