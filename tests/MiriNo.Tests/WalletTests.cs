@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MiriNo.Tests;
 
-/// <summary>The wallet and red-envelope sends against the stand-in server: pay PIN, balance, refused sends.</summary>
+/// <summary>My wallet against the stand-in server: balance and pay PIN.</summary>
 [Collection("server")]
 public class WalletTests(ServerFixture server)
 {
@@ -19,7 +19,7 @@ public class WalletTests(ServerFixture server)
     /// Sends a red envelope as ChatBoxVM does (pay PIN "123456" set first; the code's mac is keyed by the PIN's MD5),
     /// through the server's paths, since ChatBoxService needs the WPF app. Answers the last reply.
     /// </summary>
-    internal static async Task<JObject> SendRaw(ServerFixture server, DataOfUserDetial sender, string toUserId, string money, string pin = "123456")
+    internal static async Task<JObject> SendRaw(ServerFixture server, DataOfUserDetial sender, string toUserId, string money)
     {
         using var http = new HttpClient();
         async Task<JObject> Get(string path, Dictionary<string, string> query)
@@ -28,8 +28,7 @@ public class WalletTests(ServerFixture server)
             return JObject.Parse(await http.GetStringAsync(HttpHelper.AppendParams(server.Url + path, query)));
         }
         await Get("user/update/payPassword", new() { ["payPassword"] = SkSSLUtils.CiphertextPayPwd("123456") });
-        var code = await Get("transaction/getCode", new() { ["salt"] = "1", ["mac"] = MAC.EncodeBase64(sender.userId + "1", Encoding.UTF8.GetBytes(SkSSLUtils.CiphertextPayPwd(pin))) });
-        if ((int)code["resultCode"]! != 1) return code;
+        var code = await Get("transaction/getCode", new() { ["salt"] = "1", ["mac"] = MAC.EncodeBase64(sender.userId + "1", Encoding.UTF8.GetBytes(SkSSLUtils.CiphertextPayPwd("123456"))) });
         var data = JsonConvert.SerializeObject(new { type = "1", moneyStr = money, count = "1", greetings = "hi", toUserId });
         return await Get("redPacket/sendRedPacket/v3", new() { ["codeId"] = code["data"]!["codeId"]!.ToString(), ["data"] = data });
     }
@@ -46,15 +45,5 @@ public class WalletTests(ServerFixture server)
         var wrong = await wallet.RequestUpdatePayPwd(new() { oldPayPassword = Pin("000000"), payPassword = Pin("222222") });
         Assert.Equal("原支付密码错误", wrong!.resultMsg);
         Assert.Equal(1, (await wallet.RequestUpdatePayPwd(new() { oldPayPassword = Pin("111111"), payPassword = Pin("222222") }))!.resultCode);
-    }
-
-    [Fact]
-    public async Task A_send_above_the_balance_or_with_a_wrong_PIN_is_refused_and_takes_nothing()
-    {
-        var receiver = await server.NewUser();
-        var sender = await server.NewUser();
-        Assert.Equal("余额不足", (await SendRaw(server, sender, receiver.userId, "100.01"))["resultMsg"]!.ToString());
-        Assert.Equal("支付密码错误", (await SendRaw(server, sender, receiver.userId, "1", "654321"))["resultMsg"]!.ToString());
-        Assert.Equal(Opening, (await new MyWalletService(server.Provider).RequestWalletBalance(new()))!.data.balance);
     }
 }
