@@ -854,15 +854,9 @@ namespace MiriNo.ViewModels.Pages
         /// <summary>
         /// 请求成功返回 true，失败时提示
         /// </summary>
-        bool IsOk(ApiResponse response)
-        {
-            if (response?.resultCode == 1) return true;
-            Warn(response?.resultMsg ?? "响应失败");
-            return false;
-        }
+        bool IsOk(ApiResponse response) => _snackbarService.IsOk(response);
 
-        void Warn(string msg) =>
-            _snackbarService.Show("注意", msg, ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
+        void Warn(string msg) => _snackbarService.Warn(msg);
 
         /// <summary>
         /// 发送输入框文本（有回复对象时引用它）

@@ -82,19 +82,12 @@ namespace MiriNo.ViewModels.Pages
             FriendGroups = [.. tree];
         }
 
-        private void Warn(string msg) =>
-            _snackbarService.Show("注意", msg, ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
+        private void Warn(string msg) => _snackbarService.Warn(msg);
 
         /// <summary>
         /// 成功返回 true，否则提示原因
         /// </summary>
-        private async Task<bool> Done(Task<ApiResponse?> call)
-        {
-            var res = await call;
-            if (res?.resultCode == 1) return true;
-            Warn(res?.resultMsg ?? "响应失败");
-            return false;
-        }
+        private async Task<bool> Done(Task<ApiResponse?> call) => _snackbarService.IsOk(await call);
 
         /// <summary>
         /// 以本VM为数据显示对话框，点主按钮时返回 true
@@ -201,8 +194,7 @@ namespace MiriNo.ViewModels.Pages
                 return;
             }
             var res = await _friendListService.RequestFriendsByAccount(new() { nickname = FriendAccount.Trim() });
-            if (res?.resultCode == 1) SearchFriendResults = [.. res.data];
-            else Warn(res?.resultMsg ?? "响应失败");
+            if (_snackbarService.IsOk(res)) SearchFriendResults = [.. res.data];
         }
 
         /// <summary>

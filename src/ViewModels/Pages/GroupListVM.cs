@@ -81,12 +81,7 @@ namespace MiriNo.ViewModels.Pages
         /// </summary>
         private Friend Saved(RequestRoomResult room) => _mapper.Map<Friend>(_groupListService.SaveGroup(room));
 
-        private bool Succeeded(ApiResponse? res)
-        {
-            if (res?.resultCode == 1) return true;
-            _snackbarService.Show("注意", res?.resultMsg ?? "响应失败", ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
-            return false;
-        }
+        private bool Succeeded(ApiResponse? res) => _snackbarService.IsOk(res);
 
         private static void Joined(Friend group) =>
             WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, Friend>(MessengerTypeEnum.GroupInvitation, group));

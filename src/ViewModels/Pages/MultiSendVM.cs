@@ -371,12 +371,7 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
         if (Succeeded(res)) MultiSendRecordDetail = $"{TimeHelper.FromatTime(record.time, "yyyy-MM-dd HH:mm")} 发给：{res.data.names}";
     }
 
-    private bool Succeeded(ApiResponse? res)
-    {
-        if (res?.resultCode == 1) return true;
-        _snackbarService.Show("注意", res?.resultMsg ?? "响应失败", ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
-        return false;
-    }
+    private bool Succeeded(ApiResponse? res) => _snackbarService.IsOk(res);
 
     #endregion
 

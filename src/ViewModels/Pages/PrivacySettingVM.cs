@@ -79,11 +79,7 @@ namespace MiriNo.ViewModels.Pages
             try
             {
                 var result = await _privacySettingService.RequestUserSettings(new RequestUserSettingsModel { userId = Applicate.MyAccount.userId });
-                if (result?.resultCode != 1)
-                {
-                    Show(result?.resultMsg ?? "响应失败");
-                    return;
-                }
+                if (!_snackbarService.IsOk(result)) return;
                 var s = result.data;
                 FriendsVerify = s.friendsVerify == 1;
                 IsEncrypt = s.isEncrypt == 1;
@@ -120,8 +116,7 @@ namespace MiriNo.ViewModels.Pages
             if (!_loaded) return;
             try
             {
-                var result = await update();
-                if (result?.resultCode != 1) Show(result?.resultMsg ?? "响应失败");
+                _snackbarService.IsOk(await update());
             }
             catch (Exception ex)
             {
@@ -141,7 +136,5 @@ namespace MiriNo.ViewModels.Pages
             if (await dialog.ShowAsync() == ContentDialogResult.Primary)
                 FriendFromList = string.Join(",", Enumerable.Range(1, AddWays.Length).Where(i => AddWays[i - 1]));
         }
-
-        private void Show(string msg) => _snackbarService.Show("注意", msg, ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
     }
 }

@@ -1,12 +1,12 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using MiriNo.Enums;
+using MiriNo.Helpers;
 using MiriNo.Models;
 using MiriNo.Models.APIs.RequestModels;
 using MiriNo.Models.APIs.ResponseModels;
 using MiriNo.Services;
 using Wpf.Ui;
-using Wpf.Ui.Controls;
 
 namespace MiriNo.ViewModels.Pages
 {
@@ -37,8 +37,7 @@ namespace MiriNo.ViewModels.Pages
             {
                 if (m.Type != MessengerTypeEnum.FriendDetailData || string.IsNullOrEmpty(m.Value)) return;
                 var res = await _userInfoDetailService.RequestUser(new RequestUserModel { userId = m.Value });
-                if (res?.resultCode == 1) User = res.data;
-                else _snackbarService.Show("注意", res?.resultMsg ?? "响应失败", ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
+                if (_snackbarService.IsOk(res)) User = res.data;
             });
         }
 
