@@ -3,7 +3,6 @@ using MiriNo.Models.APIs.RequestModels;
 using MiriNo.Models.APIs.ResponseModels;
 using MiriNo.Repositories;
 using MiriNo.Views.Windows;
-using Newtonsoft.Json;
 using System.Diagnostics;
 
 namespace MiriNo.Services
@@ -27,18 +26,7 @@ namespace MiriNo.Services
         /// <summary>
         /// 通知服务器退出登录（令牌作废）
         /// </summary>
-        public async Task<ApiResponse?> RequestLogout(ApiRequest model)
-        {
-            var dict = new Dictionary<string, string>
-            {
-                { "access_token", model.access_token }
-            };
-
-            var signedDict = HttpHelper.Build(dict, false);
-            var query = HttpHelper.AppendParams(Applicate.URLDATA.data.apiUrl + "user/logout", signedDict);
-            var response = await _httpClientFactory.CreateClient("RetryClient").GetAsync(query);
-            return response.IsSuccessStatusCode ? JsonConvert.DeserializeObject<ApiResponse>(await response.Content.ReadAsStringAsync()) : null;
-        }
+        public Task<ApiResponse?> RequestLogout(ApiRequest model) => _httpClientFactory.GetApiAsync<ApiResponse>("user/logout", model);
 
         /// <summary>
         /// 登录或注册成功后进入程序：保存账号、记住密码、连接消息服务器、打开主窗口并隐藏登录窗口

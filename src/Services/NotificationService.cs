@@ -17,18 +17,7 @@ namespace MiriNo.Services
         /// <summary>
         /// 获取自动回复
         /// </summary>
-        public async Task<ApiResponse<RequestGetAutoReplyMessageResult>?> RequestGetAutoReplyMessage(RequestGetAutoReplyMessageModel model)
-        {
-            var dict = new Dictionary<string, string>
-            {
-                { "access_token", model.access_token },
-                { "type", model.type }
-            };
-
-            var query = HttpHelper.AppendParams(Applicate.URLDATA.data.apiUrl + "user/autoReply", HttpHelper.Build(dict, false));
-            var response = await _httpClientFactory.CreateClient("RetryClient").GetAsync(query);
-            if (!response.IsSuccessStatusCode) return null;
-            return Newtonsoft.Json.JsonConvert.DeserializeObject<ApiResponse<RequestGetAutoReplyMessageResult>>(await response.Content.ReadAsStringAsync());
-        }
+        public Task<ApiResponse<RequestGetAutoReplyMessageResult>?> RequestGetAutoReplyMessage(RequestGetAutoReplyMessageModel model) =>
+            _httpClientFactory.GetApiAsync<ApiResponse<RequestGetAutoReplyMessageResult>>("user/autoReply", model);
     }
 }
