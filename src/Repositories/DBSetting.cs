@@ -1,3 +1,4 @@
+using MiriNo.Models;
 using SqlSugar;
 
 // 仓储以 using MiriNo.DBSetting 引入，再用 global using static MiriNo.Repositories.DBSetting 取到 SystemDBContext
@@ -24,6 +25,17 @@ namespace MiriNo.Repositories
         /// 当前登录用户自己的库（好友、消息），以 userId 命名
         /// </summary>
         public static SqlSugarClient SQLiteDBContext => Open(Applicate.MyAccount.userId + ".db");
+
+        /// <summary>
+        /// 实体的表不存在时先建表
+        /// </summary>
+        public static SqlSugarClient WithTable<T>(this SqlSugarClient db)
+        {
+            var name = typeof(T).Name;
+            if (!db.Queryable<sqlite_master>().Where(s => s.Name == name && s.Type == "table").Any())
+                db.CodeFirst.SetStringDefaultLength(100).InitTables(typeof(T));
+            return db;
+        }
 
         static SqlSugarClient Open(string file) => new($"Data Source={Path.Combine(Directory.CreateDirectory(DataFolder).FullName, file)}");
     }

@@ -11,16 +11,7 @@ namespace MiriNo.Repositories
         /// <summary>
         /// 当前用户的库，好友表不存在时先建表
         /// </summary>
-        private static SqlSugarClient Db
-        {
-            get
-            {
-                var db = DBSetting.SQLiteDBContext;
-                if (!db.Queryable<sqlite_master>().Where(s => s.Name == nameof(FriendEntity) && s.Type == "table").Any())
-                    db.CodeFirst.SetStringDefaultLength(100).InitTables(typeof(FriendEntity));
-                return db;
-            }
-        }
+        private static SqlSugarClient Db => DBSetting.SQLiteDBContext.WithTable<FriendEntity>();
 
         /// <summary>
         /// 更新一个好友或群的若干列

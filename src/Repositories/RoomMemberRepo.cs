@@ -10,16 +10,7 @@ namespace MiriNo.Repositories
         /// <summary>
         /// 当前用户的库，群成员表不存在时先建表
         /// </summary>
-        private static SqlSugarClient Db
-        {
-            get
-            {
-                var db = DBSetting.SQLiteDBContext;
-                if (!db.Queryable<sqlite_master>().Where(s => s.Name == nameof(RoomMemberEntity) && s.Type == "table").Any())
-                    db.CodeFirst.SetStringDefaultLength(100).InitTables(typeof(RoomMemberEntity));
-                return db;
-            }
-        }
+        private static SqlSugarClient Db => DBSetting.SQLiteDBContext.WithTable<RoomMemberEntity>();
 
         /// <summary>
         /// 保存成员（同群同用户只留一行）
