@@ -4,6 +4,7 @@ using MiriNo.Models.APIs.RequestModels;
 using MiriNo.Repositories;
 using MiriNo.Services;
 using Xunit;
+using static MiriNo.Tests.ServerFixture;
 
 namespace MiriNo.Tests;
 
@@ -21,12 +22,6 @@ public class ContactsTests
         this.server = server;
         friends = new FriendListService(provider);
         DataFolder = Directory.CreateTempSubdirectory().FullName;
-    }
-
-    static void As(DataOfUserDetial user)
-    {
-        Applicate.MyAccount = user;
-        Applicate.Access_Token = user.access_token;
     }
 
     async Task<int> Add(DataOfUserDetial from, DataOfUserDetial to)

@@ -4,6 +4,7 @@ using MiriNo.Repositories;
 using MiriNo.Services;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
+using static MiriNo.Tests.ServerFixture;
 
 namespace MiriNo.Tests;
 
@@ -26,8 +27,6 @@ public class GroupsTests
     /// <summary>A server path the client reaches through services that need WPF (ChatBoxService).</summary>
     static Task<string> Call(string path, string query) =>
         new HttpClient().GetStringAsync($"{Applicate.URLDATA.data.apiUrl}{path}?access_token={Applicate.Access_Token}&{query}");
-
-    static void As(DataOfUserDetial user) => (Applicate.MyAccount, Applicate.Access_Token) = (user, user.access_token);
 
     async Task<string> Create(string name, params string[] members) =>
         (await groups.RequestCreateRoom(new RequestCreateRoomModel { jid = Guid.NewGuid().ToString("N"), name = name, desc = "d", text = string.Join(",", members) }))!.data.jid;

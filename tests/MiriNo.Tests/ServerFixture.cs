@@ -39,9 +39,12 @@ public sealed class ServerFixture : IAsyncLifetime
         var phone = NextPhone();
         var result = await new RegisterInfoService(Provider).RequestHttpRegist("u" + phone, "1", "0", "1", "0", "0", avatarPath, phone, password, "86", null, null);
         Assert.Equal(1, result!.resultCode);
-        Applicate.Access_Token = Applicate.MyAccount.access_token;
+        As(Applicate.MyAccount);
         return Applicate.MyAccount;
     }
+
+    /// <summary>Acts as that user from here on.</summary>
+    public static void As(DataOfUserDetial user) => (Applicate.MyAccount, Applicate.Access_Token) = (user, user.access_token);
 }
 
 [CollectionDefinition("server")]
