@@ -9,9 +9,9 @@ namespace ChatServer;
 
 public static class ImHub
 {
-    sealed class Conn(string userId, WebSocket ws)
+    sealed class Conn(string userId, string token, WebSocket ws)
     {
-        public readonly string UserId = userId;
+        public readonly string UserId = userId, Token = token;
         public readonly WebSocket Ws = ws;
         public readonly SemaphoreSlim Gate = new(1);
     }
@@ -21,6 +21,9 @@ public static class ImHub
     static readonly Dictionary<string, List<JsonObject>> Offline = [];
 
     public static bool IsOnline(string userId) { lock (Conns) return Conns.Any(c => c.UserId == userId); }
+
+    /// <summary>Drops the sockets opened with a token the server has ended.</summary>
+    public static void End(string token) { lock (Conns) foreach (var c in Conns.Where(c => c.Token == token)) c.Ws.Abort(); }
 
     public static string Str(this JsonObject m, string key) => m[key]?.ToString() ?? "";
 
@@ -59,14 +62,14 @@ public static class ImHub
 
     public static void MapIm(this WebApplication app) => app.Map("/im", async (HttpContext ctx) =>
     {
-        string? me;
+        string? me, token = ctx.Request.Query["access_token"];
         await Store.Gate.WaitAsync();
-        try { me = Store.Tokens.GetValueOrDefault(ctx.Request.Query["access_token"].ToString()); }
+        try { me = Store.Tokens.GetValueOrDefault(token ?? ""); }
         finally { Store.Gate.Release(); }
         if (me == null || !ctx.WebSockets.IsWebSocketRequest) { ctx.Response.StatusCode = 401; return; }
 
         using var ws = await ctx.WebSockets.AcceptWebSocketAsync();
-        var c = new Conn(me, ws);
+        var c = new Conn(me, token!, ws);
         List<JsonObject>? waiting;
         lock (Conns) { Conns.Add(c); Offline.Remove(me, out waiting); }
         foreach (var m in waiting ?? []) await Push(c, m);

@@ -23,7 +23,7 @@ public static class SettingsApi
 
         app.MapGet("user/devices/logoutOthers", (HttpRequest r) => r.Auth(u =>
         {
-            foreach (var d in u.devices.Where(d => d.token != r.Q("access_token"))) Tokens.Remove(d.token);
+            foreach (var d in u.devices.Where(d => d.token != r.Q("access_token"))) { Tokens.Remove(d.token); ImHub.End(d.token); }
             u.devices.RemoveAll(d => d.token != r.Q("access_token"));
             return Ok();
         }));

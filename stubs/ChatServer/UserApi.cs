@@ -51,6 +51,7 @@ public static class UserApi
         {
             var token = r.Q("access_token");
             Tokens.Remove(token);
+            ImHub.End(token);
             u.devices.RemoveAll(x => x.token == token);
             return Ok();
         }));

@@ -241,7 +241,7 @@ public class CodeFirst(SqlSugarClient client)
             if (have.Count == 0)
             {
                 var keys = cols.Where(c => c.IsPrimaryKey && !c.IsIdentity).Select(c => $"[{c.ColumnName}]").ToList();
-                dc.Execute($"CREATE TABLE [{t}] ({string.Join(", ", cols.Select(c => Column(c, false)).Concat(keys.Count > 0 ? [$"PRIMARY KEY ({string.Join(", ", keys)})"] : []))})");
+                dc.Execute($"CREATE TABLE IF NOT EXISTS [{t}] ({string.Join(", ", cols.Select(c => Column(c, false)).Concat(keys.Count > 0 ? [$"PRIMARY KEY ({string.Join(", ", keys)})"] : []))})");
             }
             else
                 foreach (var c in cols.Where(c => !have.Contains(c.ColumnName)))

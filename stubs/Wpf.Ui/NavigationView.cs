@@ -2,6 +2,7 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Markup;
 using System.Windows.Navigation;
 
@@ -25,12 +26,13 @@ public class NavigationView : ContentControl, INavigationView
 {
     private readonly Frame _frame = new() { NavigationUIVisibility = NavigationUIVisibility.Hidden };
     private IPageService? _pageService;
+    private readonly ListBox _list;
     private FrameworkElement? _page;
 
     public NavigationView()
     {
-        var list = new ListBox { ItemsSource = MenuItems, MinWidth = 160 };
-        list.SelectionChanged += (_, _) => { if (list.SelectedItem is NavigationViewItem { TargetPageType: { } type }) Navigate(type); };
+        var list = _list = new ListBox { ItemsSource = MenuItems, MinWidth = 160 };
+        list.SelectionChanged += (_, _) => { if (list.SelectedItem is NavigationViewItem { TargetPageType: { } type } && type != _page?.GetType()) Navigate(type); };
         DockPanel.SetDock(list, Dock.Left);
         Content = new DockPanel { Children = { list, _frame } };
     }
@@ -39,14 +41,16 @@ public class NavigationView : ContentControl, INavigationView
 
     public void SetPageService(IPageService pageService) => _pageService = pageService;
 
-    /// <summary>Shows the page the page service gives for the type, telling INavigationAware view models.</summary>
+    /// <summary>Shows the page the page service gives for the type (its text in the theme's brush), selects its menu item and tells INavigationAware view models.</summary>
     public bool Navigate(Type pageType, object? dataContext = null)
     {
         if (_pageService?.GetPage(pageType) is not FrameworkElement page) return false;
         if (dataContext != null) page.DataContext = dataContext;
         (_page?.DataContext as INavigationAware)?.OnNavigatedFrom();
         _page = page;
+        page.SetResourceReference(TextElement.ForegroundProperty, "TextFillColorPrimaryBrush");
         _frame.Navigate(page);
+        _list.SelectedItem = MenuItems.FirstOrDefault(i => i.TargetPageType == pageType);
         (page.DataContext as INavigationAware)?.OnNavigatedTo();
         return true;
     }
