@@ -57,6 +57,8 @@ public partial class App : Application
             Shutdown();
             return;
         }
+        // 保存的账号以本机为归属，登录页与账号管理才列得出本机登录过的各账号
+        if (string.IsNullOrEmpty(Settings.Default.CreateBy)) Settings.Default.CreateBy = Applicate.DEVICE_ID;
         GetService<LoginWindow>()!.Show();
     }
 

@@ -1,3 +1,5 @@
+using CommunityToolkit.Mvvm.Messaging;
+using MiriNo.Enums;
 using MiriNo.Models;
 using MiriNo.Models.Entities;
 
@@ -28,7 +30,7 @@ namespace MiriNo.Services
         }
 
         /// <summary>
-        /// 清空所有会话的本地消息（表留着）
+        /// 清空所有会话的本地消息（表留着），聊天列表的最后消息与未读数一并清空并刷新
         /// </summary>
         public void ClearChatRecord()
         {
@@ -36,6 +38,8 @@ namespace MiriNo.Services
             var prefix = new MessageEntity().Prefex;
             foreach (var table in db.Queryable<sqlite_master>().Where(s => s.Type == "table" && s.Name.StartsWith(prefix)).ToList())
                 db.Deleteable<MessageEntity>().AS(table.Name).ExecuteCommand();
+            db.WithTable<FriendEntity>().Updateable<FriendEntity>().SetColumns(it => new FriendEntity { Content = "", lastContentPrefix = "", MsgNum = 0 }).ExecuteCommand();
+            WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum>(MessengerTypeEnum.RefreshChatList));
         }
     }
 }

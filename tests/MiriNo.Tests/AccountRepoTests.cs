@@ -26,7 +26,7 @@ public class AccountRepoTests
         Assert.True(repo.InsertRange(User("1", "a"), "acc", "pw", "", ""));
         Assert.True(repo.InsertRange(User("1", "b"), "acc", "pw2", "", ""));
         var row = Assert.Single(repo.GetAccount("1"));
-        Assert.Equal(("b", "pw"), (row.NickName, row.Password));
+        Assert.Equal(("b", "pw2"), (row.NickName, row.Password));
     }
 
     [Fact]

@@ -62,7 +62,7 @@ public class GeneralSettingTests
         DataFolder = Directory.CreateTempSubdirectory().FullName;
         Applicate.MyAccount = new DataOfUserDetial { userId = "me" };
         var friends = new FriendRepo();
-        friends.InsertOrUpdate(new FriendEntity { UserId = "f" });
+        friends.InsertOrUpdate(new FriendEntity { UserId = "f", Content = "hi", MsgNum = 2 });
         using (var db = SQLiteDBContext)
         {
             db.MappingTables.Add("MessageEntity", "msg_f");
@@ -72,8 +72,9 @@ public class GeneralSettingTests
         File.WriteAllText(Path.Combine(Directory.CreateDirectory(GeneralSettingService.DownloadFolder).FullName, "a.jpg"), "x");
 
         var service = new GeneralSettingService();
-        Assert.Equal(1, service.ClearFriend());
         service.ClearChatRecord();
+        Assert.Equal(("", 0), (friends.GetByUserId("f")!.Content, friends.GetByUserId("f")!.MsgNum));
+        Assert.Equal(1, service.ClearFriend());
         service.ClearDownloadFile();
 
         Assert.Null(friends.GetByUserId("f"));

@@ -11,7 +11,7 @@ using Wpf.Ui.Controls;
 
 namespace MiriNo.ViewModels.Pages;
 
-public partial class MyWalletVM : ObservableObject
+public partial class MyWalletVM : ObservableObject, INavigationAware
 {
     private readonly MyWalletService _myWalletService;
     private readonly ISnackbarService _snackbarService;
@@ -35,12 +35,15 @@ public partial class MyWalletVM : ObservableObject
         _myWalletService = provider.GetRequiredService<MyWalletService>();
         _snackbarService = provider.GetRequiredService<ISnackbarService>();
         _logger = provider.GetRequiredService<ILogger<MyWalletVM>>();
-        _ = LoadBalance();
     }
+
+    public void OnNavigatedTo() => _ = LoadBalance();
+
+    public void OnNavigatedFrom() { }
 
     #region Relay Commands
     /// <summary>
-    /// 读取钱包余额（打开时与点刷新时）
+    /// 读取钱包余额（每次打开页面时与点刷新时）
     /// </summary>
     [RelayCommand]
     async Task LoadBalance() => Balance = (await _myWalletService.RequestWalletBalance(new ApiRequest()))?.data?.balance;

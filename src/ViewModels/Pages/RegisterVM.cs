@@ -29,11 +29,16 @@ namespace MiriNo.ViewModels.Pages
         private string errorMessage;
 
         /// <summary>
-        /// 校验手机号，通过后带着填写的内容进入资料页
+        /// 校验手机号，通过后带着填写的内容进入资料页；手机号或密码为空时不请求服务器
         /// </summary>
         [RelayCommand]
         private async Task Next()
         {
+            if (string.IsNullOrWhiteSpace(Telephone) || string.IsNullOrEmpty(Password))
+            {
+                ErrorMessage = "手机号和密码不能为空";
+                return;
+            }
             var result = await _registerService.RequesVerifyPhone(Telephone, Password, AreaCode, InviteCode, string.Empty);
             if (result?.resultCode != 1)
             {
