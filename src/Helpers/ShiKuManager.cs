@@ -96,6 +96,7 @@ namespace MiriNo.Helpers
                 recalled.messageId = msg.content;
                 recalled.content = $"{msg.fromUserName} 撤回了一条消息";
                 Repo.UpdateChangeTip(recalled);
+                provider.GetRequiredService<IFriendRepo>().UpdateLastContent(recalled.content, string.Empty, msg.timeSend, msg.FromId);
             }
             else Store(msg);
             if (msg.type == kWCMessageType.RoomDissolve) OnRoomDissolved(msg.FromId);

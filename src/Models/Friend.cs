@@ -9,8 +9,10 @@ namespace MiriNo.Models
     public partial class Friend : ObservableObject
     {
         public string UserId { get; set; }
-        public string NickName { get; set; }
-        public string RemarkName { get; set; }
+        [ObservableProperty, NotifyPropertyChangedFor(nameof(ShowName))]
+        private string nickName;
+        [ObservableProperty, NotifyPropertyChangedFor(nameof(ShowName))]
+        private string remarkName;
         /// <summary>
         /// 显示名：有备注时为备注，否则为昵称
         /// </summary>

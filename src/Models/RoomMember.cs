@@ -16,5 +16,9 @@ namespace MiriNo.Models
         /// 1 群主 2 管理员 3 成员 4 隐身人（RoomMemberRoleEnum）
         /// </summary>
         public int Role { get; set; }
+        /// <summary>
+        /// 禁言截止时间（秒）
+        /// </summary>
+        public long TalkTime { get; set; }
     }
 }

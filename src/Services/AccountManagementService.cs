@@ -2,6 +2,7 @@ using MiriNo.Helpers;
 using MiriNo.Models.APIs.RequestModels;
 using MiriNo.Models.APIs.ResponseModels;
 using MiriNo.Repositories;
+using MiriNo.ViewModels.Pages;
 using MiriNo.Views.Windows;
 using System.Diagnostics;
 
@@ -36,6 +37,8 @@ namespace MiriNo.Services
             Applicate.Access_Token = Applicate.MyAccount.access_token;
             _provider.GetRequiredService<IAccountInfoRepo>().InsertRange(Applicate.MyAccount, account, password, string.Empty, string.Empty);
             CredentialManagerHelper.SavePassword(account, password);
+            // “新的朋友”先建好，连上时推来的好友通知才有人接收
+            _provider.GetRequiredService<NewFriendsVM>();
             await _shiKuManager.ConnectAsync();
             var main = _provider.GetRequiredService<MainWindow>();
             Application.Current.MainWindow = main;

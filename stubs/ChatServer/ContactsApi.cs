@@ -141,6 +141,7 @@ public static class ContactsApi
             var json = Node(v)!;
             json["remarkName"] = Rel(u.userId, v.userId).remarkName;
             json["describe"] = Rel(u.userId, v.userId).describe;
+            json["remark"] = Rel(u.userId, v.userId).remark;
             json["onlinestate"] = ImHub.IsOnline(v.userId) ? 1 : 0;
             foreach (var (k, p) in v.products) json[k] = Node(p);
             return Ok(json);

@@ -531,6 +531,9 @@ namespace MiriNo.ViewModels.Pages
             WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, string>(MessengerTypeEnum.RedEnvelopeDetail, GetEntity(value).content));
         }
 
+        // 详情关闭时取消选中，再点同一个红包才会再打开
+        partial void OnIsRedEnvelopeDetailFlyoutOpenChanged(bool value) { if (!value) SelectedMessage = null; }
+
         /// <summary>
         /// 红包记录：先各读第一页再建对话框，第一页的暂停/完成消息便不会让新对话框的滚动处理挂上两次
         /// </summary>
@@ -703,7 +706,7 @@ namespace MiriNo.ViewModels.Pages
         partial void OnSelectedFriendChanged(Friend value) => LoadChat();
 
         /// <summary>
-        /// 打开聊天：读第一页记录，清未读，读置顶/免打扰/备注；群聊另取公告、成员与我的角色，单聊取在线状态
+        /// 打开聊天：读第一页记录，清未读，读置顶/免打扰/备注；群聊另取公告、成员与我的角色，单聊取在线状态与我的备注
         /// </summary>
         async void LoadChat()
         {
@@ -742,6 +745,8 @@ namespace MiriNo.ViewModels.Pages
                 }
                 var online = await _chatBoxService.RequestUserOnline(new RequestUserOnlineModel { userId = id });
                 if (!token.IsCancellationRequested) OnlineText = online?.data == 1 ? "在线" : "离线";
+                var user = await _userInfoDetailService.RequestUser(new RequestUserModel { userId = id });
+                if (!token.IsCancellationRequested) Remark = user?.data?.remark;
             }
             catch (Exception ex)
             {
@@ -762,6 +767,8 @@ namespace MiriNo.ViewModels.Pages
                 _roomMemberRepo.InsertOrUpdate(new RoomMemberEntity { RoomId = roomId, UserId = m.UserId, NickName = m.NickName, Role = m.Role });
             GroupMembers = new(members.data);
             Role = (RoomMemberRoleEnum)(_chatBoxService.GetRommMember(new RoomMemberEntity { RoomId = roomId, UserId = Applicate.MyAccount.userId })?.Role ?? 3);
+            // 普通成员在自己被禁言或全员禁言期间不能发言
+            if (!IsGroupManager && Math.Max(room.data.talkTime, Me?.TalkTime ?? 0) > DateTimeOffset.UtcNow.ToUnixTimeSeconds()) IsEnableInput = false;
             LoadGroupManage(room.data);
         }
 
@@ -1496,6 +1503,17 @@ namespace MiriNo.ViewModels.Pages
             member.Role = (int)role;
             _chatBoxService.UpdateRole(new RoomMemberEntity { RoomId = RoomId, UserId = member.UserId, NickName = member.NickName, Role = member.Role });
             GroupMembers[GroupMembers.IndexOf(member)] = member;
+        }
+
+        /// <summary>
+        /// 禁言该成员（同全员禁言，到一年后），已禁言的取消
+        /// </summary>
+        [RelayCommand]
+        async Task MenuBannedMember(RoomMember member)
+        {
+            var talkTime = member.TalkTime > DateTimeOffset.UtcNow.ToUnixTimeSeconds() ? 0 : DateTimeOffset.UtcNow.AddYears(1).ToUnixTimeSeconds();
+            if (IsOk(await _chatBoxService.RequestBannedMember(new RequestBannedMemberModel { roomId = RoomId, userId = member.UserId, talkTime = talkTime.ToString() })))
+                member.TalkTime = talkTime;
         }
 
         /// <summary>

@@ -152,6 +152,7 @@ namespace MiriNo.ViewModels.Pages
             _chatBoxService.DeleteMessageByUserId(friend.UserId);
             await Notice(kWCMessageType.DeleteFriend, friend.UserId, friend.NickName);
             Send(MessengerTypeEnum.DeleteFriend, friend);
+            WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum>(MessengerTypeEnum.RefreshChatList));
         }
 
         /// <summary>

@@ -53,11 +53,13 @@ namespace MiriNo.ViewModels.Pages
             _mapper = provider.GetRequiredService<IMapper>();
             _contentDialogService = provider.GetRequiredService<IContentDialogService>();
             _snackbarService = provider.GetRequiredService<ISnackbarService>();
-            // 建群、入群或被邀请入群时加入列表
+            // 建群、入群或被邀请入群时加入列表，退群或群解散时移除
             WeakReferenceMessenger.Default.Register<MessengerType<MessengerTypeEnum, Friend>>(this, (r, m) =>
             {
                 if (m.Type == MessengerTypeEnum.GroupInvitation && !GroupList.Any(g => g.UserId == m.Value.UserId))
                     DispatcherHelper.UpdateOnUIThread(() => GroupList.Add(m.Value));
+                else if (m.Type == MessengerTypeEnum.LeaveGroup && GroupList.FirstOrDefault(g => g.UserId == m.Value.UserId) is { } group)
+                    DispatcherHelper.UpdateOnUIThread(() => GroupList.Remove(group));
             });
         }
 

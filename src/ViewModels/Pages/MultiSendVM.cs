@@ -221,8 +221,10 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
                 {
                     DispatcherHelper.UpdateOnUIThreadAsync(() =>
                     {
-                        // Opening the records (OnIsShowMultiSendRecordsChanged) collapses it again.
-                        IsShowMultiSendRecordsBadge = Visibility.Visible;
+                        // Shown records are reloaded; otherwise the badge shows until opening the
+                        // records (OnIsShowMultiSendRecordsChanged) collapses it again.
+                        if (IsShowMultiSendRecords) _ = LoadMultiSendRecordsAsync();
+                        else IsShowMultiSendRecordsBadge = Visibility.Visible;
                     });
                 }
             }

@@ -56,8 +56,8 @@ namespace MiriNo.ViewModels.Pages
     {
       try
       {
-        await GetVerifingFriendList();
         MessengerRegister();
+        await GetVerifingFriendList();
       }
       catch (Exception ex)
       {
@@ -66,8 +66,7 @@ namespace MiriNo.ViewModels.Pages
     }
     private void MessengerRegister()
     {
-      // Registration happens after the first load. Notices arriving before this point are not
-      // applied to the list until the next refresh.
+      // Registration happens before the first load, so notices arriving meanwhile are kept.
       WeakReferenceMessenger.Default.Register<MessengerType<MessengerTypeEnum, MessageEntity>>(this, async (r, m) =>
       {
         try
