@@ -48,6 +48,8 @@ public partial class App : Application
 
     protected override async void OnStartup(StartupEventArgs e)
     {
+        // 页面（包括 Frame 中的）文字随主题的文字画刷
+        EventManager.RegisterClassHandler(typeof(Page), FrameworkElement.LoadedEvent, new RoutedEventHandler((s, _) => ((Page)s).SetResourceReference(Page.ForegroundProperty, "TextFillColorPrimaryBrush")));
         await _host.StartAsync();
         var config = await ConfigService.LoadAsync(Settings.Default.ServerUrl);
         if (!config.IsSuccess)

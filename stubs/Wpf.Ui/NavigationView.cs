@@ -2,7 +2,6 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Markup;
 using System.Windows.Navigation;
 
@@ -41,14 +40,13 @@ public class NavigationView : ContentControl, INavigationView
 
     public void SetPageService(IPageService pageService) => _pageService = pageService;
 
-    /// <summary>Shows the page the page service gives for the type (its text in the theme's brush), selects its menu item and tells INavigationAware view models.</summary>
+    /// <summary>Shows the page the page service gives for the type, selects its menu item and tells INavigationAware view models.</summary>
     public bool Navigate(Type pageType, object? dataContext = null)
     {
         if (_pageService?.GetPage(pageType) is not FrameworkElement page) return false;
         if (dataContext != null) page.DataContext = dataContext;
         (_page?.DataContext as INavigationAware)?.OnNavigatedFrom();
         _page = page;
-        page.SetResourceReference(TextElement.ForegroundProperty, "TextFillColorPrimaryBrush");
         _frame.Navigate(page);
         _list.SelectedItem = MenuItems.FirstOrDefault(i => i.TargetPageType == pageType);
         (page.DataContext as INavigationAware)?.OnNavigatedTo();
