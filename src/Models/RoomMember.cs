@@ -17,8 +17,9 @@ namespace MiriNo.Models
         /// </summary>
         public int Role { get; set; }
         /// <summary>
-        /// 禁言截止时间（秒）
+        /// 禁言截止时间（秒），晚于现在即在禁言中
         /// </summary>
         public long TalkTime { get; set; }
+        public bool IsBanned => TalkTime > DateTimeOffset.UtcNow.ToUnixTimeSeconds();
     }
 }

@@ -62,14 +62,15 @@ public static class ImHub
 
     public static void MapIm(this WebApplication app) => app.Map("/im", async (HttpContext ctx) =>
     {
-        string? me, token = ctx.Request.Query["access_token"];
+        string? me;
+        var token = ctx.Request.Query["access_token"].ToString();
         await Store.Gate.WaitAsync();
-        try { me = Store.Tokens.GetValueOrDefault(token ?? ""); }
+        try { me = Store.Tokens.GetValueOrDefault(token); }
         finally { Store.Gate.Release(); }
         if (me == null || !ctx.WebSockets.IsWebSocketRequest) { ctx.Response.StatusCode = 401; return; }
 
         using var ws = await ctx.WebSockets.AcceptWebSocketAsync();
-        var c = new Conn(me, token!, ws);
+        var c = new Conn(me, token, ws);
         List<JsonObject>? waiting;
         lock (Conns) { Conns.Add(c); Offline.Remove(me, out waiting); }
         foreach (var m in waiting ?? []) await Push(c, m);

@@ -767,9 +767,9 @@ namespace MiriNo.ViewModels.Pages
                 _roomMemberRepo.InsertOrUpdate(new RoomMemberEntity { RoomId = roomId, UserId = m.UserId, NickName = m.NickName, Role = m.Role });
             GroupMembers = new(members.data);
             Role = (RoomMemberRoleEnum)(_chatBoxService.GetRommMember(new RoomMemberEntity { RoomId = roomId, UserId = Applicate.MyAccount.userId })?.Role ?? 3);
-            // 普通成员在自己被禁言或全员禁言期间不能发言
-            if (!IsGroupManager && Math.Max(room.data.talkTime, Me?.TalkTime ?? 0) > DateTimeOffset.UtcNow.ToUnixTimeSeconds()) IsEnableInput = false;
             LoadGroupManage(room.data);
+            // 普通成员在自己被禁言或全员禁言期间不能发言
+            if (!IsGroupManager && (IsBannedAllChecked || Me?.IsBanned == true)) IsEnableInput = false;
         }
 
         /// <summary>
@@ -1511,7 +1511,7 @@ namespace MiriNo.ViewModels.Pages
         [RelayCommand]
         async Task MenuBannedMember(RoomMember member)
         {
-            var talkTime = member.TalkTime > DateTimeOffset.UtcNow.ToUnixTimeSeconds() ? 0 : DateTimeOffset.UtcNow.AddYears(1).ToUnixTimeSeconds();
+            var talkTime = member.IsBanned ? 0 : DateTimeOffset.UtcNow.AddYears(1).ToUnixTimeSeconds();
             if (IsOk(await _chatBoxService.RequestBannedMember(new RequestBannedMemberModel { roomId = RoomId, userId = member.UserId, talkTime = talkTime.ToString() })))
                 member.TalkTime = talkTime;
         }

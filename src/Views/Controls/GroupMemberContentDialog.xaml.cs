@@ -162,7 +162,7 @@ namespace MiriNo.Views.Controls
                         };
                         System.Windows.Data.BindingOperations.SetBinding(DeleteMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, Deletebind);
                         cm.Items.Add(DeleteMenuItem);
-                        Wpf.Ui.Controls.MenuItem bannedMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = friend.TalkTime > DateTimeOffset.UtcNow.ToUnixTimeSeconds() ? "取消禁言" : "禁言", CommandParameter = friend };
+                        Wpf.Ui.Controls.MenuItem bannedMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = friend.IsBanned ? "取消禁言" : "禁言", CommandParameter = friend };
                         System.Windows.Data.BindingOperations.SetBinding(bannedMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, new System.Windows.Data.Binding() { Path = new PropertyPath("DataContext.MenuBannedMemberCommand"), Source = this });
                         cm.Items.Add(bannedMenuItem);
                     }
