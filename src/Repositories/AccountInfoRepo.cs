@@ -50,14 +50,14 @@ namespace MiriNo.Repositories
                     }
                     else
                     {
-                        // The Google fields are not in this update, so they keep the values from the
-                        // first insert.
                         result = SystemDBContext.Updateable<AccountInfoEntity>()
                         .SetColumns(it => new AccountInfoEntity
                         {
                             UserId = entity.UserId,
                             NickName = entity.NickName,
                             Password = entity.Password,
+                            GoogleQrURL = entity.GoogleQrURL,
+                            GoogleKey = entity.GoogleKey,
                             LastLoginTime = entity.LastLoginTime,
                             CreateBy = entity.CreateBy
                         })

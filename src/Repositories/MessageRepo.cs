@@ -588,8 +588,9 @@ namespace MiriNo.Repositories
 
                 return true;
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                _logger.LogError(e, $@"CreatMessageTable Error: " + entity.TableName);
                 return false;
             }
         }

@@ -258,7 +258,7 @@ namespace MiriNo.Services
                 { "userId", model.userId },
             };
             // This is the only request in the class that logs its route before the call.
-            _logger.LogDebug("user/getOnLine");
+            _logger?.LogDebug("user/getOnLine");
 
             dic = HttpHelper.Build(dic);
             var url = HttpHelper.AppendParams(Applicate.URLDATA.data.apiUrl + "user/getOnLine", dic);

@@ -24,9 +24,9 @@ public class AccountRepoTests
     public void SecondLoginOfAnAccountUpdatesItsRow()
     {
         Assert.True(repo.InsertRange(User("1", "a"), "acc", "pw", "", ""));
-        Assert.True(repo.InsertRange(User("1", "b"), "acc", "pw2", "", ""));
+        Assert.True(repo.InsertRange(User("1", "b"), "acc", "pw2", "qr", "key"));
         var row = Assert.Single(repo.GetAccount("1"));
-        Assert.Equal(("b", "pw2"), (row.NickName, row.Password));
+        Assert.Equal(("b", "pw2", "qr", "key"), (row.NickName, row.Password, row.GoogleQrURL, row.GoogleKey));
     }
 
     [Fact]

@@ -43,12 +43,11 @@ public class MessageToDocumentConverter : IValueConverter
                 }
             }
 
-            // 处理不同类型
+            // 处理不同类型：媒体消息的标签写在副本上，绑定的消息保留原内容
+            if (msg.Type is kWCMessageType.Image or kWCMessageType.Gif or kWCMessageType.Video or kWCMessageType.RedPacket or kWCMessageType.History)
+                msg = new Message { Type = msg.Type };
             switch (msg.Type)
             {
-                // Media content is overwritten on the bound Message itself, so after one
-                // conversion the original Content of an Image, Gif, Video, RedPacket or History
-                // message is gone.
                 case kWCMessageType.Image:
                     msg.Content = "[图片]";
                     break;

@@ -26,11 +26,12 @@ public class RichTextBoxMaxWidthConverter : IValueConverter
         Message msg = value as Message;
         if (msg == null || string.IsNullOrWhiteSpace(msg.Content))
             return 400;
+        // 媒体消息按标签估宽，标签写在副本上，绑定的消息保留原内容
+        if (msg.Type is kWCMessageType.Image or kWCMessageType.Gif or kWCMessageType.Video or kWCMessageType.History)
+            msg = new Message { Type = msg.Type };
         switch (msg.Type)
         {
             case kWCMessageType.Image:
-                // Like the document converter, this writes the label into the bound Message, so
-                // the original content is lost.
                 msg.Content = "[图片]";
                 break;
             case kWCMessageType.Gif:

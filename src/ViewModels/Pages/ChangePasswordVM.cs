@@ -124,9 +124,11 @@ namespace MiriNo.ViewModels.Pages
             }
             catch (Exception ex)
             {
-                // Exceptions, including those from logout, are only logged, and the user gets no
-                // message for them.
+                // Exceptions, including those from logout, are logged and shown as a failed response.
                 _logger.LogError(ex, "Exception:");
+                _snackbarService.Show("注意", "响应失败",
+                        ControlAppearance.Caution,
+                        new SymbolIcon(SymbolRegular.ErrorCircle12), TimeSpan.FromSeconds(3));
             }
         }
     }

@@ -19,8 +19,8 @@ namespace MiriNo.ViewModels.Pages
         {
             _mapper=provider.GetRequiredService<IMapper> ();
             _logger=provider.GetRequiredService<ILogger<EmojiSelectionVM>>();
-            // The returned task is not awaited, so a failure here is never observed or logged.
-            InitializeAsync();
+            // 不等待；失败（如表情目录不存在）记入日志
+            InitializeAsync().ContinueWith(t => _logger.LogError(t.Exception, "Exception:"), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private async Task InitializeAsync()

@@ -117,6 +117,8 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
                         await DispatcherHelper.UpdateOnUIThreadAsync(async () =>
                         {
                             m.Value.Avatar = await _avatarService.LoadAvatarAsync(m.Value);
+                            // 等头像期间同一好友可能已加入
+                            if (MultiSendFriendList.Any(x => x.UserId == m.Value.UserId)) return;
                             MultiSendFriendList.Add(m.Value);
                             UpdateTreeViewData(); // 实时同步树形数据
                         });
@@ -156,7 +158,7 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
                 }
                 else if (m.Type == MessengerTypeEnum.GroupInvitation)
                 {
-                    DispatcherHelper.UpdateOnUIThreadAsync(async () =>
+                    await DispatcherHelper.UpdateOnUIThreadAsync(async () =>
                     {
                         MultiSendGroupList.Add(m.Value);
                         // The lookup finds the first entry equal to m.Value, which is the one just
@@ -511,7 +513,6 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
                 }
 
                 // In remark mode the view hides every item with an empty RemarkName.
-                // GetVisibleItems instead falls back to NickName for those items.
                 if (useRemark)
                 {
                     // 根据备注名过滤
@@ -556,10 +557,9 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
 
             if (useRemark)
             {
-                // 没有备注名时按昵称匹配
-                return !string.IsNullOrEmpty(item.Friend.RemarkName)
-                    ? item.Friend.RemarkName.Contains(searchText, StringComparison.OrdinalIgnoreCase)
-                    : item.Friend.NickName.Contains(searchText, StringComparison.OrdinalIgnoreCase);
+                // 与视图筛选一致：没有备注名的项不可见
+                return !string.IsNullOrEmpty(item.Friend.RemarkName) &&
+                       item.Friend.RemarkName.Contains(searchText, StringComparison.OrdinalIgnoreCase);
             }
             else
             {

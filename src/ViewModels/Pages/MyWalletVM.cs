@@ -112,6 +112,7 @@ public partial class MyWalletVM : ObservableObject, INavigationAware
         catch (Exception ex)
         {
             _logger.LogError(ex, "Exception:");
+            _snackbarService.Show("注意", "响应失败", ControlAppearance.Caution, new SymbolIcon(SymbolRegular.ErrorCircle24), TimeSpan.FromSeconds(3));
         }
     }
 

@@ -146,13 +146,13 @@ namespace MiriNo.ViewModels.Pages
             model.LastMsgTime = m.Value.timeSend;
             _newFriendsServices.InsertOrUpdate(model);
             _logger.LogDebug($"新的朋有更新(主動)|{m.Type.GetDescription()}|更新UI|{JsonConvert.SerializeObject(model)}");
-            // Collection changes must run on the UI thread. Any existing row for the user is
-            // removed first, so each user appears once and the newest event sits at the top.
+            // Collection changes must run on the UI thread. The avatar is loaded first, then any
+            // existing row for the user is removed right before the insert, so each user appears once.
             DispatcherHelper.UpdateOnUIThread(async () =>
             {
+              model.Avatar = await _avatarService.LoadAvatarAsync(model, isThumb: true);
               var friend = NewFriendsList.FirstOrDefault(x => x.UserId == model.UserId);
               if (friend is not null) NewFriendsList.Remove(friend);
-              model.Avatar = await _avatarService.LoadAvatarAsync(model, isThumb: true);
               NewFriendsList.Insert(0, model);
             });
             _logger.LogDebug($"新的朋有更新(主動)|{m.Type.GetDescription()}|End");
@@ -224,9 +224,9 @@ namespace MiriNo.ViewModels.Pages
             _logger.LogDebug($"新的朋有更新(被動)|{m.Type.GetDescription()}|更新UI|{JsonConvert.SerializeObject(model)}");
             DispatcherHelper.UpdateOnUIThread(async () =>
             {
+              model.Avatar = await _avatarService.LoadAvatarAsync(model, isThumb: true);
               var friend = NewFriendsList.FirstOrDefault(x => x.UserId == model.UserId);
               if (friend is not null) NewFriendsList.Remove(friend);
-              model.Avatar = await _avatarService.LoadAvatarAsync(model, isThumb: true);
               NewFriendsList.Insert(0, model);
             });
             _logger.LogDebug($"新的朋有更新(被動)|{m.Type.GetDescription()}|End");
