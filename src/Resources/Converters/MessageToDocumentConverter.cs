@@ -43,9 +43,8 @@ public class MessageToDocumentConverter : IValueConverter
                 }
             }
 
-            // 处理不同类型：媒体消息的标签写在副本上，绑定的消息保留原内容
-            if (msg.Type is kWCMessageType.Image or kWCMessageType.Gif or kWCMessageType.Video or kWCMessageType.RedPacket or kWCMessageType.History)
-                msg = new Message { Type = msg.Type };
+            // 处理不同类型：标签写在副本上，绑定的消息保留原内容
+            msg = new Message { Type = msg.Type, Content = msg.Content };
             switch (msg.Type)
             {
                 case kWCMessageType.Image:

@@ -27,8 +27,7 @@ public class RichTextBoxMaxWidthConverter : IValueConverter
         if (msg == null || string.IsNullOrWhiteSpace(msg.Content))
             return 400;
         // 媒体消息按标签估宽，标签写在副本上，绑定的消息保留原内容
-        if (msg.Type is kWCMessageType.Image or kWCMessageType.Gif or kWCMessageType.Video or kWCMessageType.History)
-            msg = new Message { Type = msg.Type };
+        msg = new Message { Type = msg.Type, Content = msg.Content };
         switch (msg.Type)
         {
             case kWCMessageType.Image:

@@ -512,19 +512,7 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
                     return true; // 没有搜索文本时显示所有项
                 }
 
-                // In remark mode the view hides every item with an empty RemarkName.
-                if (useRemark)
-                {
-                    // 根据备注名过滤
-                    return !string.IsNullOrEmpty(item.Friend.RemarkName) &&
-                           item.Friend.RemarkName.Contains(searchText, StringComparison.OrdinalIgnoreCase);
-                }
-                else
-                {
-                    // 根据昵称过滤
-                    return !string.IsNullOrEmpty(item.Friend.NickName) &&
-                           item.Friend.NickName.Contains(searchText, StringComparison.OrdinalIgnoreCase);
-                }
+                return MatchesSearch(item.Friend, searchText, useRemark);
             };
 
             // Refresh re-runs the new filter at once; assigning Filter alone depends on the view
@@ -548,25 +536,16 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
             return allItems;
         }
 
-        return allItems.Where(item =>
-        {
-            if (item.Friend is null)
-            {
-                return false;
-            }
+        return allItems.Where(item => item.Friend is not null && MatchesSearch(item.Friend, searchText, useRemark));
+    }
 
-            if (useRemark)
-            {
-                // 与视图筛选一致：没有备注名的项不可见
-                return !string.IsNullOrEmpty(item.Friend.RemarkName) &&
-                       item.Friend.RemarkName.Contains(searchText, StringComparison.OrdinalIgnoreCase);
-            }
-            else
-            {
-                return !string.IsNullOrEmpty(item.Friend.NickName) &&
-                       item.Friend.NickName.Contains(searchText, StringComparison.OrdinalIgnoreCase);
-            }
-        });
+    /// <summary>
+    /// 按备注名或昵称匹配搜索文本（视图筛选与全选共用）；备注模式下没有备注名的项不可见
+    /// </summary>
+    private static bool MatchesSearch(Friend friend, string searchText, bool useRemark)
+    {
+        var name = useRemark ? friend.RemarkName : friend.NickName;
+        return !string.IsNullOrEmpty(name) && name.Contains(searchText, StringComparison.OrdinalIgnoreCase);
     }
 
     /// <summary>
