@@ -130,7 +130,7 @@ namespace MiriNo.Helpers
             Repo.UpdateLastSend(msg);
         }
 
-        private static bool IsFriendNotice(MessageEntity msg) => (int)msg.type >= 500;
+        private static bool IsFriendNotice(MessageEntity msg) => msg.type >= kWCMessageType.FriendRequest;
 
         private Task<MessageEntity> SendTo(kWCMessageType type, FriendEntity to, string content = "") =>
             SendMessage(new MessageEntity { type = type, toUserId = to.UserId, toUserName = to.NickName, content = content });

@@ -81,17 +81,17 @@ namespace MiriNo.Repositories
         {
             if (CreateAccountInfoTable())
             {
-                List<AccountInfoEntity> money = new List<AccountInfoEntity>();
+                List<AccountInfoEntity> accounts = new List<AccountInfoEntity>();
                 if (String.IsNullOrWhiteSpace(Settings.Default.CreateBy))
                 {
-                    money = SystemDBContext.Queryable<AccountInfoEntity>().Where(m => m.CreateBy == createby).OrderBy(m => m.LastLoginTime, OrderByType.Desc).ToList();
+                    accounts = SystemDBContext.Queryable<AccountInfoEntity>().Where(m => m.CreateBy == createby).OrderBy(m => m.LastLoginTime, OrderByType.Desc).ToList();
                 }
                 else
                 {
-                    money = SystemDBContext.Queryable<AccountInfoEntity>().Where(m => m.CreateBy == Settings.Default.CreateBy).OrderBy(m => m.LastLoginTime, OrderByType.Desc).ToList();
+                    accounts = SystemDBContext.Queryable<AccountInfoEntity>().Where(m => m.CreateBy == Settings.Default.CreateBy).OrderBy(m => m.LastLoginTime, OrderByType.Desc).ToList();
                 }
                 // An empty list is returned, never null, even when the table cannot be created.
-                return money ?? new List<AccountInfoEntity>();
+                return accounts ?? new List<AccountInfoEntity>();
             }
             else
             {
@@ -108,8 +108,7 @@ namespace MiriNo.Repositories
             {
                 try
                 {
-                    int result = SystemDBContext.Deleteable<AccountInfoEntity>().Where(f => f.UserId == userid).ExecuteCommand();
-                    return result;
+                    return SystemDBContext.Deleteable<AccountInfoEntity>().Where(f => f.UserId == userid).ExecuteCommand();
                 }
                 catch (Exception)
                 {

@@ -510,10 +510,9 @@ namespace MiriNo.Repositories
                 var db = DBSetting.SQLiteDBContext;
                 // Withdrawn messages and read receipts are excluded, so only an ordinary message
                 // marked read counts.
-                var hv = db.Queryable<MessageEntity>().AS(entity.TableName)
+                return db.Queryable<MessageEntity>().AS(entity.TableName)
                     .Where(it => it.type != kWCMessageType.IsRead && it.type != kWCMessageType.Withdraw).Where(it => it.isRead == 1)
                     .Any();
-                return hv;
             }
 
             return false;
@@ -529,10 +528,9 @@ namespace MiriNo.Repositories
         {
             if (CreatMessageTable(entity))
             {
-                var msg = DBSetting.SQLiteDBContext.Queryable<MessageEntity>().AS(entity.TableName)
+                return DBSetting.SQLiteDBContext.Queryable<MessageEntity>().AS(entity.TableName)
                     .Where(it => it.type != kWCMessageType.IsRead).Where(it => it.type != kWCMessageType.Withdraw)
                     .OrderBy("ROWID DESC").ToPageList(pageIndex, pageSize);
-                return msg;
             }
 
             // Unlike the other list query, a missing table gives null here rather than an empty

@@ -93,8 +93,7 @@ namespace MiriNo.Services
             // when the body is the JSON literal null.
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<RequestGetRoomResult?>>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<RequestGetRoomResult?>>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             // Null here means the HTTP call failed. It is not an error response from the server.
             return null!;
@@ -122,8 +121,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -167,8 +165,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -206,8 +203,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiMultiResponse<RequestRoomMemberResult>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiMultiResponse<RequestRoomMemberResult>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -237,8 +233,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -267,8 +262,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<int>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<int>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -292,8 +286,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<RequestGroupInfoResult>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<RequestGroupInfoResult>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -333,8 +326,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -365,8 +357,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -453,8 +444,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -509,8 +499,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -547,8 +536,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -594,8 +582,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -624,8 +611,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -659,8 +645,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -694,8 +679,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -741,8 +725,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -771,8 +754,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -800,8 +782,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -826,8 +807,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -853,8 +833,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -890,8 +869,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -927,8 +905,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -962,8 +939,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -998,8 +974,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1035,8 +1010,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1064,9 +1038,8 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<RequestAddGroupNoticeResult>?>(await responseMessage.Content.ReadAsStringAsync());
                 // This returns the deserialized value as is, so it may be null even on success.
-                return result;
+                return JsonConvert.DeserializeObject<ApiResponse<RequestAddGroupNoticeResult>?>(await responseMessage.Content.ReadAsStringAsync());
             }
             return null!;
         }
@@ -1097,8 +1070,7 @@ namespace MiriNo.Services
             {
                 // The body is parsed as ApiResponse<ApiResponse> and returned as ApiResponse?.
                 // This depends on that generic type being assignable to ApiResponse.
-                var result = JsonConvert.DeserializeObject<ApiResponse<ApiResponse>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<ApiResponse>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1151,8 +1123,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1243,8 +1214,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<RequestGetCodeResult>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<RequestGetCodeResult>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1276,8 +1246,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<RequestSendRedEnvelopeResult>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<RequestSendRedEnvelopeResult>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1368,8 +1337,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<RequestWalletBalanceResult>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<RequestWalletBalanceResult>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1395,8 +1363,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiMultiResponse<RequestRedEnvelopeReceiveRecordsResult>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiMultiResponse<RequestRedEnvelopeReceiveRecordsResult>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1422,8 +1389,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiMultiResponse<RequestRedEnvelopeSendRecordsResult>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiMultiResponse<RequestRedEnvelopeSendRecordsResult>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1452,8 +1418,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1475,32 +1440,31 @@ namespace MiriNo.Services
                 { "taskDay", model.taskDay }
 
             };
-            var url = string.Empty;
+            var path = string.Empty;
             // A group send keeps jidArr and posts to room/sendMsg/v1. A friend send keeps
             // toUserIds and posts to friends/sendMsgs. The key that does not apply is removed
             // before signing, so it never reaches the server.
             if (model.isGroup)
             {
                 dic.Remove("toUserIds");
-                url = "room/sendMsg/v1";
+                path = "room/sendMsg/v1";
             }
             else
             {
                 dic.Remove("jidArr");
-                url = "friends/sendMsgs";
+                path = "friends/sendMsgs";
             }
 
             // Build runs after the keys are removed, so its output is made from exactly the
             // parameters that are sent.
             dic = HttpHelper.Build(dic);
-            var urlStr = HttpHelper.AppendParams(Applicate.URLDATA.data.apiUrl + url, dic);
+            var url = HttpHelper.AppendParams(Applicate.URLDATA.data.apiUrl + path, dic);
             var client = _httpClientFactory.CreateClient("RetryClient");
-            HttpResponseMessage responseMessage = await client.GetAsync(urlStr);
+            HttpResponseMessage responseMessage = await client.GetAsync(url);
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<RequestMultiSendResult>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<RequestMultiSendResult>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1572,8 +1536,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<RequestSetUserProductAccountResult>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<RequestSetUserProductAccountResult>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1609,8 +1572,7 @@ namespace MiriNo.Services
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var result = JsonConvert.DeserializeObject<JsonFileinfo?>(await response.Content.ReadAsStringAsync());
-                    return result!;
+                    return JsonConvert.DeserializeObject<JsonFileinfo?>(await response.Content.ReadAsStringAsync())!;
                 }
                 return null!;
             }
@@ -1643,8 +1605,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiMultiResponse<RequestGetRoomRobotKeyMapListResult>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiMultiResponse<RequestGetRoomRobotKeyMapListResult>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1669,8 +1630,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1702,8 +1662,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<string>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<string>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1733,8 +1692,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<string>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<string>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1763,8 +1721,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse<string>?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse<string>?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }
@@ -1808,8 +1765,7 @@ namespace MiriNo.Services
 
             if (responseMessage.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync());
-                return result!;
+                return JsonConvert.DeserializeObject<ApiResponse?>(await responseMessage.Content.ReadAsStringAsync())!;
             }
             return null!;
         }

@@ -95,9 +95,7 @@ namespace MiriNo.Services
                 return ret2;
             }
 
-            var ret3 = await UpdateUserSettings(new UpdateUserSettingsModel { openService = model.IsCustomerSupportMode });
-
-            return ret3;
+            return await UpdateUserSettings(new UpdateUserSettingsModel { openService = model.IsCustomerSupportMode });
         }
 
         private async Task<ApiResponse?> FindEmployee(FindEmployeeModel model)

@@ -77,14 +77,11 @@ namespace MiriNo.Services
                 code
             );
 
-            // Device ID (Applicate.DEVICE_ID)
-            string deviceId = Applicate.DEVICE_ID;
-
             var dict = new Dictionary<string, string>
             {
                 { "data", data },
                 { "salt", time.ToString() },
-                { "deviceId", deviceId }
+                { "deviceId", Applicate.DEVICE_ID }
             };
 
             var signedDict = HttpHelper.Build(dict, false);

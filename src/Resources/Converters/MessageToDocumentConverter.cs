@@ -167,14 +167,14 @@ public class MessageToDocumentConverter : IValueConverter
         {
             // Any failure outside the per-token loop replaces the whole message with a grey
             // notice.
-            var emoji = new Paragraph();
-            emoji.Inlines.Add(new Run("消息内容无法显示")
+            var paragraph = new Paragraph();
+            paragraph.Inlines.Add(new Run("消息内容无法显示")
             {
                 FontFamily = new FontFamily("Microsoft JhengHei UI"),
                 FontSize = 14,
                 Foreground = Brushes.Gray
             });
-            return new FlowDocument(emoji);
+            return new FlowDocument(paragraph);
         }
     }
 

@@ -14,11 +14,11 @@ public class StringToDocumentConverter : IValueConverter
 {
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-        Run emoji = new();
+        Run run = new();
         Friend? friend = value as Friend;
         // A missing Friend or blank content gives an empty run, so the document is never null.
         if (friend == null || string.IsNullOrWhiteSpace(friend.Content))
-            emoji = new Run(string.Empty) { 
+            run = new Run(string.Empty) { 
                 FontFamily = new System.Windows.Media.FontFamily("Microsoft JhengHei UI"),
                 FontSize = 12
             };
@@ -26,7 +26,7 @@ public class StringToDocumentConverter : IValueConverter
         {
             // Example: prefix "Ann" and content "hi" show "Ann:hi". A blank prefix drops the
             // colon.
-            emoji = new Run((string.IsNullOrWhiteSpace(friend.lastContentPrefix) ? string.Empty : friend.lastContentPrefix + ":") + friend.Content)
+            run = new Run((string.IsNullOrWhiteSpace(friend.lastContentPrefix) ? string.Empty : friend.lastContentPrefix + ":") + friend.Content)
             {
                 FontFamily = new System.Windows.Media.FontFamily("Microsoft JhengHei UI"),
                 FontSize = 12
@@ -34,7 +34,7 @@ public class StringToDocumentConverter : IValueConverter
             
         }
         var paragraph = new Paragraph();
-        paragraph.Inlines.Add(emoji);
+        paragraph.Inlines.Add(run);
         return new FlowDocument(paragraph);
     }
 

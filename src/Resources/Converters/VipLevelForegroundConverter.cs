@@ -22,24 +22,24 @@ namespace MiriNo.Resources.Converters
             }
             // Values shorter than two characters throw here, and Substring(2, ...) below needs the
             // key present.
-            String defkey = data.Substring(0, 2);
-            int defValue;
+            String key = data.Substring(0, 2);
+            int number;
             // A non-numeric tail such as "QMx" falls back to the default brush instead of failing.
-            if (!int.TryParse(data.Substring(2, data.Length - 2), out defValue))
+            if (!int.TryParse(data.Substring(2, data.Length - 2), out number))
             {
                 return Application.Current.Resources["ApplicationBackgroundBrush"];
             }
-            switch (defkey)
+            switch (key)
             {
                 // The limit is inclusive: with a limit of 10, "QM10" is already red.
-                case "QM": if (defValue >= Applicate.URLDATA.data.autoCreateGroupLimit.at) { return Brushes.Red; } else
+                case "QM": if (number >= Applicate.URLDATA.data.autoCreateGroupLimit.at) { return Brushes.Red; } else
                     { return Application.Current.Resources["ApplicationBackgroundBrush"]; }
                     
-                case "LW": if (defValue >= Applicate.URLDATA.data.autoCreateGroupLimit.e68) { return Brushes.Red; } else { return Application.Current.Resources["ApplicationBackgroundBrush"]; }
+                case "LW": if (number >= Applicate.URLDATA.data.autoCreateGroupLimit.e68) { return Brushes.Red; } else { return Application.Current.Resources["ApplicationBackgroundBrush"]; }
                     
-                case "QY": if (defValue >= Applicate.URLDATA.data.autoCreateGroupLimit.qy) { return Brushes.Red; } else { return Application.Current.Resources["ApplicationBackgroundBrush"]; }
+                case "QY": if (number >= Applicate.URLDATA.data.autoCreateGroupLimit.qy) { return Brushes.Red; } else { return Application.Current.Resources["ApplicationBackgroundBrush"]; }
                     
-                case "TH": if (defValue >= Applicate.URLDATA.data.autoCreateGroupLimit.l8) { return Brushes.Red; } else { return Application.Current.Resources["ApplicationBackgroundBrush"]; }
+                case "TH": if (number >= Applicate.URLDATA.data.autoCreateGroupLimit.l8) { return Brushes.Red; } else { return Application.Current.Resources["ApplicationBackgroundBrush"]; }
                     
                 default:
                     return Application.Current.Resources["ApplicationBackgroundBrush"];
