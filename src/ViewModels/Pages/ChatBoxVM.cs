@@ -596,7 +596,7 @@ namespace MiriNo.ViewModels.Pages
         /// <summary>
         /// 默认定时任务表达式
         /// </summary>
-        const string defaultCcrontabExpression = "0 0 * * * ?";
+        const string defaultCrontabExpression = "0 0 * * * ?";
         #endregion
 
         /// <summary>
@@ -766,7 +766,7 @@ namespace MiriNo.ViewModels.Pages
             foreach (var m in members.data)
                 _roomMemberRepo.InsertOrUpdate(new RoomMemberEntity { RoomId = roomId, UserId = m.UserId, NickName = m.NickName, Role = m.Role });
             GroupMembers = new(members.data);
-            Role = (RoomMemberRoleEnum)(_chatBoxService.GetRommMember(new RoomMemberEntity { RoomId = roomId, UserId = Applicate.MyAccount.userId })?.Role ?? 3);
+            Role = (RoomMemberRoleEnum)(_chatBoxService.GetRommMember(new RoomMemberEntity { RoomId = roomId, UserId = Applicate.MyAccount.userId })?.Role ?? (int)RoomMemberRoleEnum.Member);
             LoadGroupManage(room.data);
             // 普通成员在自己被禁言或全员禁言期间不能发言
             if (!IsGroupManager && (IsBannedAllChecked || Me?.IsBanned == true)) IsEnableInput = false;
@@ -1278,7 +1278,7 @@ namespace MiriNo.ViewModels.Pages
             IsAllowMemberUploadChecked = room.allowUploadFile == 1;
             IsAllowMamberConferenceChecked = room.allowConference == 1;
             IsAllowMemberCourseChecked = room.allowSpeakCourse == 1;
-            IsRobotUISwitchChecked = room.robotStatus == 1;
+            IsRobotUISwitchChecked = room.robotStatus == (int)RoomRobotStatusEnum.On;
             _isLoadingRoom = false;
             RobotBGSwitchStatus = (RoomRobotStatusEnum)room.robotStatus;
             GroupName = room.name;
@@ -1738,7 +1738,7 @@ namespace MiriNo.ViewModels.Pages
             if (SelectedAddRoomRobotType == RoomRobotTypeEnum.Timer)
             {
                 var crontab = new CrontabConfigContentDialog(host) { Title = "定时表达式", PrimaryButtonText = "确定", CloseButtonText = "取消" };
-                crontab.SetExpression(string.IsNullOrWhiteSpace(AddRoomRobotKey) ? defaultCcrontabExpression : AddRoomRobotKey);
+                crontab.SetExpression(string.IsNullOrWhiteSpace(AddRoomRobotKey) ? defaultCrontabExpression : AddRoomRobotKey);
                 if (await crontab.ShowAsync() != ContentDialogResult.Primary) return;
                 AddRoomRobotKey = crontab.GetExpression();
             }

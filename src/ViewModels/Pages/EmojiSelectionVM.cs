@@ -39,11 +39,11 @@ namespace MiriNo.ViewModels.Pages
         public ChatBoxVM ChatBoxVM { get; set; }
 
         [RelayCommand]
-        public void AddEmoji(EmojiFile name)
+        public void AddEmoji(EmojiFile emoji)
         {
             try
             {
-                ChatBoxVM.AddEmojiToInputBox(name);
+                ChatBoxVM.AddEmojiToInputBox(emoji);
             }
             catch (Exception ex)
             {

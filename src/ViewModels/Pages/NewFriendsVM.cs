@@ -86,8 +86,8 @@ namespace MiriNo.ViewModels.Pages
             };
             // Builds the Unix epoch shifted into local time, then adds the notice's seconds. For
             // example, in a UTC+8 zone a LastMsgTime of 60 gives 1970-01-01 08:01:00.
-            DateTime UTC = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-            DateTime dt = UTC.AddSeconds(model.LastMsgTime);
+            DateTime localEpoch = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            DateTime dt = localEpoch.AddSeconds(model.LastMsgTime);
             switch (m.Value.type)
             {
               case kWCMessageType.FriendRequest:
@@ -165,13 +165,13 @@ namespace MiriNo.ViewModels.Pages
             if (m.Value.fromUserId.Equals(Applicate.MyAccount.userId)) return;
             var model = new VerifingFriend
             {
-              UserId = (m.Value.fromUserId),
-              NickName = (m.Value.fromUserName),
+              UserId = m.Value.fromUserId,
+              NickName = m.Value.fromUserName,
               Type = Convert.ToInt32(m.Value.type),
               LastMsgTime = Convert.ToInt32(m.Value.timeSend)
             };
-            DateTime UTC = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-            DateTime dt = UTC.AddSeconds(model.LastMsgTime);
+            DateTime localEpoch = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            DateTime dt = localEpoch.AddSeconds(model.LastMsgTime);
             switch (m.Value.type)
             {
               case kWCMessageType.FriendRequest:
@@ -254,11 +254,11 @@ namespace MiriNo.ViewModels.Pages
         Title = "提示"
       };
       // Codes 1, 2 and 100514 all notify the requester of the approval, and only code 1 also runs
-      // VerifiAccount. Codes 3, 1100801 and 1100802 show a message. Any other code does nothing.
+      // VerifyAccount. Codes 3, 1100801 and 1100802 show a message. Any other code does nothing.
       switch (res.resultCode)
       {
         case 1:
-          VerifiAccount(verifingFriend.UserId);
+          VerifyAccount(verifingFriend.UserId);
           _shiKuManager.SendAgreeFriendMsg(new()
           {
             UserId = verifingFriend.UserId,
@@ -363,15 +363,15 @@ namespace MiriNo.ViewModels.Pages
       foreach (var item in res.data)
       {
         var verifingFriend = _mapper.Map<VerifingFriend>(item);
-        DateTime UTC = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
-        DateTime dt = UTC.AddSeconds(verifingFriend.LastMsgTime);
+        DateTime localEpoch = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+        DateTime dt = localEpoch.AddSeconds(verifingFriend.LastMsgTime);
         // The numeric types 500–509 are the server-list form of the request, agree, reply, delete,
         // block, direct-add and unblock notices handled above. Any other type is stored exactly as
         // mapped.
         switch (verifingFriend.Type)
         {
           // 請求加為好友
-          case 500:
+          case (int)kWCMessageType.FriendRequest:
             verifingFriend.VerifyStatus = -4;
             verifingFriend.StatusTag = "通过验证";
             // The server's request text is kept unchanged as the row content.
@@ -379,14 +379,14 @@ namespace MiriNo.ViewModels.Pages
             verifingFriend.IsNeedVerify = 1;
             break;
           // 通過驗證
-          case 501:
+          case (int)kWCMessageType.RequestAgree:
             verifingFriend.VerifyStatus = 1;
             verifingFriend.StatusTag = "已添加";
             verifingFriend.Content = $"验证被 {verifingFriend.NickName} 通过了({dt:G})";
             verifingFriend.IsNeedVerify = 0;
             break;
           // 對方回應
-          case 502:
+          case (int)kWCMessageType.RequestRefuse:
             // This applies the same reply rule as the live reply notice, so rows loaded from the
             // server match rows built from live notices.
             verifingFriend.VerifyStatus = _newFriendsServices.GetVerifyStatus(verifingFriend);
@@ -397,23 +397,23 @@ namespace MiriNo.ViewModels.Pages
             verifingFriend.Content = $"{verifingFriend.NickName} : {verifingFriend.Content}";
             break;
           // 對方刪除自己
-          case 505:
+          case (int)kWCMessageType.DeleteFriend:
             verifingFriend.Content = $"{verifingFriend.NickName} 已删除了我({dt:G})";
             verifingFriend.StatusTag = "被删除";
             verifingFriend.VerifyStatus = 0;
             break;
           // 對方拉黑自己
-          case 507:
+          case (int)kWCMessageType.BlackFriend:
             verifingFriend.VerifyStatus = 0;
             verifingFriend.StatusTag = "被拉黑";
             verifingFriend.Content = $"{verifingFriend.NickName} 拉黑了我({dt:G})";
             break;
-          case 508:
+          case (int)kWCMessageType.RequestFriendDirectly:
             verifingFriend.VerifyStatus = 1;
             verifingFriend.Content = $"{verifingFriend.NickName} 添加你为好友({dt:G})";
             verifingFriend.StatusTag = "已添加";
             break;
-          case 509:
+          case (int)kWCMessageType.CancelBlackFriend:
             verifingFriend.VerifyStatus = 1;
             verifingFriend.Content = $"{verifingFriend.NickName} 取消了黑名单({dt:G})";
             verifingFriend.StatusTag = "已添加";
@@ -446,7 +446,7 @@ namespace MiriNo.ViewModels.Pages
         _logger.LogError(ex, "Exception:");
       }
     }
-    private async Task VerifiAccount(string userId)
+    private async Task VerifyAccount(string userId)
     {
       // Nothing is requested when no API address is configured or the user id is blank.
       if (string.IsNullOrEmpty(Applicate.URLDATA.data.apiUrl) || string.IsNullOrWhiteSpace(userId))
