@@ -1,7 +1,6 @@
 using MiriNo.ViewModels.Pages;
 using System.Windows;
 using System.Windows.Controls;
-using TextBox = Wpf.Ui.Controls.TextBox;
 
 namespace MiriNo.Views.Controls;
 
@@ -20,6 +19,6 @@ public partial class AnswerContentDialog : Wpf.Ui.Controls.ContentDialog
     /// </summary>
     private void ContentDialog_Loaded(object sender, RoutedEventArgs e)
     {
-        (AnsweerTB as TextBox).Focus();
+        AnswerTB.Focus();
     }
 }

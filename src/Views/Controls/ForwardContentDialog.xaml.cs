@@ -76,9 +76,9 @@ public partial class ForwardContentDialog : ContentDialog
         }
 
         //还原选项
-        foreach (var vm in (this.DataContext as ChatBoxVM).SelectedForwardTo)
+        foreach (var friend in (this.DataContext as ChatBoxVM).SelectedForwardTo)
         {
-            this.FriendListLV.SelectedItems.Add(vm);
+            this.FriendListLV.SelectedItems.Add(friend);
         }
 
         IsFiltering = false;
@@ -125,9 +125,9 @@ public partial class ForwardContentDialog : ContentDialog
         }
 
         //还原选项
-        foreach (var vm in (this.DataContext as ChatBoxVM).SelectedForwardTo)
+        foreach (var friend in (this.DataContext as ChatBoxVM).SelectedForwardTo)
         {
-            this.FriendListLV.SelectedItems.Add(vm);
+            this.FriendListLV.SelectedItems.Add(friend);
         }
 
         IsFiltering = false;

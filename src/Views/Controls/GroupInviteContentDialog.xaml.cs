@@ -41,7 +41,7 @@ public partial class GroupInviteContentDialog : ContentDialog
             MenuItem item = new MenuItem
             {
                 Header = "查看详情",
-                CommandParameter = ((FrameworkElement)((ContextMenu)sender).PlacementTarget).DataContext
+                CommandParameter = ((FrameworkElement)contextMenu.PlacementTarget).DataContext
             };
             // The command is looked up on the dialog's DataContext, not on the row's own item (a
             // context menu sits outside the dialog's visual tree).

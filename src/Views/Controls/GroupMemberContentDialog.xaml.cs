@@ -88,7 +88,7 @@ namespace MiriNo.Views.Controls
                 if(DataContext is not ChatBoxVM vm) {return;}
                 // Both early returns come before Clear, so the menu keeps the items from its
                 // previous opening.
-                if (((FrameworkElement)cm.PlacementTarget).DataContext is not RoomMember friend) {return;}
+                if (((FrameworkElement)cm.PlacementTarget).DataContext is not RoomMember member) {return;}
 
                 // The menu is rebuilt on every opening because its entries depend on the viewer's
                 // role and on the clicked member.
@@ -107,7 +107,7 @@ namespace MiriNo.Views.Controls
 
                 // Only an owner sees the handover entry, and only for a member whose Role is not
                 // 1.
-                if (vm.Role == RoomMemberRoleEnum.Owner && friend.Role != 1)
+                if (vm.Role == RoomMemberRoleEnum.Owner && member.Role != (int)RoomMemberRoleEnum.Owner)
                 {
                     Wpf.Ui.Controls.MenuItem transferGroupOwnerMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = "转让群主", CommandParameter = ((FrameworkElement)cm.PlacementTarget).DataContext };
                     System.Windows.Data.Binding transferGroupOwnerMenubind = new System.Windows.Data.Binding()
@@ -120,11 +120,11 @@ namespace MiriNo.Views.Controls
                 }
 
                 // 暂时支持群管理功能
-                if (vm.Role == RoomMemberRoleEnum.Owner && friend.Role != 1)
+                if (vm.Role == RoomMemberRoleEnum.Owner && member.Role != (int)RoomMemberRoleEnum.Owner)
                 {
                     // The header depends on the member. Role 2 offers to unset admin, and any
                     // other role offers to set admin. Both use the same command.
-                    Wpf.Ui.Controls.MenuItem assignGroupAdminMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = friend.Role == 2 ? "取消管理员" : "指定管理员", CommandParameter = ((FrameworkElement)cm.PlacementTarget).DataContext };
+                    Wpf.Ui.Controls.MenuItem assignGroupAdminMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = member.Role == (int)RoomMemberRoleEnum.Admin ? "取消管理员" : "指定管理员", CommandParameter = ((FrameworkElement)cm.PlacementTarget).DataContext };
                     System.Windows.Data.Binding assignGroupAdminMenubind = new System.Windows.Data.Binding()
                     {
                         Path = new PropertyPath("DataContext.MenuAssignGroupAdminCommand"),
@@ -135,24 +135,24 @@ namespace MiriNo.Views.Controls
                 }
 
                 // 暂时支持群管理-隐身功能
-                if (vm.Role == RoomMemberRoleEnum.Owner && friend.Role != 1)
+                if (vm.Role == RoomMemberRoleEnum.Owner && member.Role != (int)RoomMemberRoleEnum.Owner)
                 {
                     // This entry is built and added but collapsed and disabled, so it never shows
                     // and cannot be clicked.
-                    Wpf.Ui.Controls.MenuItem assignGroupnIvisibleUserMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = friend.Role == 4 ? "取消隐身人" : "指定隐身人", CommandParameter = ((FrameworkElement)cm.PlacementTarget).DataContext, Visibility = Visibility.Collapsed, IsEnabled = false };
-                    System.Windows.Data.Binding assignGroupnIvisibleUserMenubind = new System.Windows.Data.Binding()
+                    Wpf.Ui.Controls.MenuItem assignGroupInvisibleUserMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = member.Role == (int)RoomMemberRoleEnum.Invisible ? "取消隐身人" : "指定隐身人", CommandParameter = ((FrameworkElement)cm.PlacementTarget).DataContext, Visibility = Visibility.Collapsed, IsEnabled = false };
+                    System.Windows.Data.Binding assignGroupInvisibleUserMenubind = new System.Windows.Data.Binding()
                     {
                         Path = new PropertyPath("DataContext.MenuAssignGroupnIvisibleUserCommand"),
                         Source = this
                     };
-                    System.Windows.Data.BindingOperations.SetBinding(assignGroupnIvisibleUserMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, assignGroupnIvisibleUserMenubind);
-                    cm.Items.Add(assignGroupnIvisibleUserMenuItem);
+                    System.Windows.Data.BindingOperations.SetBinding(assignGroupInvisibleUserMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, assignGroupInvisibleUserMenubind);
+                    cm.Items.Add(assignGroupInvisibleUserMenuItem);
                 }
 
                 // Owners and admins can remove only members whose Role is 3.
                 if (vm.Role == RoomMemberRoleEnum.Owner || vm.Role == RoomMemberRoleEnum.Admin)
                 {
-                    if (friend.Role == 3)
+                    if (member.Role == (int)RoomMemberRoleEnum.Member)
                     {
                         Wpf.Ui.Controls.MenuItem DeleteMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = "移除该成员", CommandParameter = ((FrameworkElement)cm.PlacementTarget).DataContext };
                         System.Windows.Data.Binding Deletebind = new System.Windows.Data.Binding()
@@ -162,7 +162,7 @@ namespace MiriNo.Views.Controls
                         };
                         System.Windows.Data.BindingOperations.SetBinding(DeleteMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, Deletebind);
                         cm.Items.Add(DeleteMenuItem);
-                        Wpf.Ui.Controls.MenuItem bannedMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = friend.IsBanned ? "取消禁言" : "禁言", CommandParameter = friend };
+                        Wpf.Ui.Controls.MenuItem bannedMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = member.IsBanned ? "取消禁言" : "禁言", CommandParameter = member };
                         System.Windows.Data.BindingOperations.SetBinding(bannedMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, new System.Windows.Data.Binding() { Path = new PropertyPath("DataContext.MenuBannedMemberCommand"), Source = this });
                         cm.Items.Add(bannedMenuItem);
                     }

@@ -52,7 +52,7 @@ namespace MiriNo.Views.Controls
                     {
                         // The handler is detached while a page loads, so reaching the bottom again
                         // cannot start a second load before the first finishes.
-                        DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeReceiveRevordsSV.ScrollChanged -= RedEnvelopeReceiveRevordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
+                        DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeReceiveRecordsSV.ScrollChanged -= RedEnvelopeReceiveRecordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
                         return;
                     }
 
@@ -60,7 +60,7 @@ namespace MiriNo.Views.Controls
                     {
                         // The handler is attached again only after the load reports done, which
                         // pairs with the pause message above.
-                        DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeReceiveRevordsSV.ScrollChanged += RedEnvelopeReceiveRevordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
+                        DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeReceiveRecordsSV.ScrollChanged += RedEnvelopeReceiveRecordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
                         return;
                     }
 
@@ -68,26 +68,26 @@ namespace MiriNo.Views.Controls
                     {
                         // Unlike pause and done, this is not queued, so the disable message is
                         // expected on the UI thread.
-                        RedEnvelopeReceiveRevordsSV.ScrollChanged -= RedEnvelopeReceiveRevordsSV_ScrollChanged;
+                        RedEnvelopeReceiveRecordsSV.ScrollChanged -= RedEnvelopeReceiveRecordsSV_ScrollChanged;
                         IsDisableReceiveRecordScrollLoad = true;
                         return;
                     }
 
                     if (m.Type == MessengerTypeEnum.PauseRedEnvelopeSendRecordsScrollChangedEvent)
                     {
-                        DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeSendRevordsSV.ScrollChanged -= RedEnvelopeSendRevordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
+                        DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeSendRecordsSV.ScrollChanged -= RedEnvelopeSendRecordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
                         return;
                     }
 
                     if (m.Type == MessengerTypeEnum.RedEnvelopeSendRecordsScrollLoadDone)
                     {
-                        DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeSendRevordsSV.ScrollChanged += RedEnvelopeSendRevordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
+                        DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeSendRecordsSV.ScrollChanged += RedEnvelopeSendRecordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
                         return;
                     }
 
                     if (m.Type == MessengerTypeEnum.DisableRedEnvelopeSendRecordsScrollLoad)
                     {
-                        RedEnvelopeSendRevordsSV.ScrollChanged -= RedEnvelopeSendRevordsSV_ScrollChanged;
+                        RedEnvelopeSendRecordsSV.ScrollChanged -= RedEnvelopeSendRecordsSV_ScrollChanged;
                         IsDisableSendRecordScrollLoad = true;
                         return;
                     }
@@ -101,15 +101,15 @@ namespace MiriNo.Views.Controls
         {
             // Initialized comes before Loaded, and both changes are queued at Input priority. The
             // detach therefore runs first, and scrolling loads nothing until the list has loaded.
-            DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeReceiveRevordsSV.ScrollChanged -= RedEnvelopeReceiveRevordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
+            DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeReceiveRecordsSV.ScrollChanged -= RedEnvelopeReceiveRecordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
         }
 
         private void RedEnvelopeReceiveLV_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeReceiveRevordsSV.ScrollChanged += RedEnvelopeReceiveRevordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
+            DispatcherHelper.UpdateOnUIThreadAsync(() => { RedEnvelopeReceiveRecordsSV.ScrollChanged += RedEnvelopeReceiveRecordsSV_ScrollChanged; }, System.Windows.Threading.DispatcherPriority.Input);
         }
 
-        private void RedEnvelopeReceiveRevordsSV_ScrollChanged(object sender, System.Windows.Controls.ScrollChangedEventArgs e)
+        private void RedEnvelopeReceiveRecordsSV_ScrollChanged(object sender, System.Windows.Controls.ScrollChangedEventArgs e)
         {
             // Loads only at the exact bottom: with extent 1000 and viewport 400, it fires at
             // offset 600. The non-zero check keeps a list that fits without scrolling, whose
@@ -121,7 +121,7 @@ namespace MiriNo.Views.Controls
             }
         }
 
-        private void RedEnvelopeSendRevordsSV_ScrollChanged(object sender, ScrollChangedEventArgs e)
+        private void RedEnvelopeSendRecordsSV_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
             // Same bottom rule as the receive list, guarded by its own disable flag.
             if (e.VerticalOffset != 0D && e.VerticalOffset == e.ExtentHeight - e.ViewportHeight && IsDisableSendRecordScrollLoad == false)

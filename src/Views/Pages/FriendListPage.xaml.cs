@@ -102,10 +102,9 @@ public partial class FriendListPage : System.Windows.Controls.Page
         // for FriendDetailData when it is built receives the message. An empty string is sent when
         // there is no view model or no selection.
         FriendFlyout.IsOpen = true;
-        UserInfoDetailPage UserInfoDetailPage = App.GetService<UserInfoDetailPage>()!;
-        FriendContent.Content = UserInfoDetailPage;
-        var frd = DataContext as FriendListVM;
-        WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, string>(MessengerTypeEnum.FriendDetailData, ((FriendInGroup?)frd?.SelectedItem)?.UserId ?? string.Empty));
+        FriendContent.Content = App.GetService<UserInfoDetailPage>()!;
+        var friendListVM = DataContext as FriendListVM;
+        WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, string>(MessengerTypeEnum.FriendDetailData, ((FriendInGroup?)friendListVM?.SelectedItem)?.UserId ?? string.Empty));
     }
 
     /// <summary>
@@ -117,8 +116,7 @@ public partial class FriendListPage : System.Windows.Controls.Page
     {
         // Whatever detail page the flyout held is disposed when the flyout closes. Other content
         // is left alone.
-        UserInfoDetailPage? UserInfoDetailPage = FriendContent.Content as UserInfoDetailPage;
-        UserInfoDetailPage?.Dispose();
+        (FriendContent.Content as UserInfoDetailPage)?.Dispose();
     }
 
     /// <summary>
@@ -204,7 +202,6 @@ public partial class FriendListPage : System.Windows.Controls.Page
                         return;
                     }
                      
-                    var fg = new FriendGroup();
                     // Groups map to false, the three listed ids to false, and any other type to
                     // null. In all of these cases the menu ends up empty.
                     bool? ItemType = sl switch
