@@ -41,7 +41,7 @@ public class Device
     public string token = "";
 }
 
-/// <summary>What one user keeps about another (remarks; friendship itself is added by the friends area).</summary>
+/// <summary>What one user keeps about another (remarks; friendship itself is kept by ContactsApi).</summary>
 public class Friend
 {
     public string userId { get; set; } = "";

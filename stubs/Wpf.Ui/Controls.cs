@@ -38,7 +38,7 @@ public class SymbolIcon : IconElement
     public SymbolRegular Symbol
     {
         get => _symbol;
-        set { _symbol = value; _glyph.Text = ((char)(int)value).ToString(); }
+        set { _symbol = value; _glyph.Text = ((char)value).ToString(); }
     }
 
     public bool Filled

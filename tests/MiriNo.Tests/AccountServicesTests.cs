@@ -3,9 +3,9 @@ using Xunit;
 
 namespace MiriNo.Tests;
 
-/// <summary>The first commit's services and the login/config added beside them, against the stand-in server.</summary>
+/// <summary>Config, phone check, register, login, privacy settings, token refusal and red envelopes against the stand-in server.</summary>
 [Collection("server")]
-public class FirstServicesTests(ServerFixture server)
+public class AccountServicesTests(ServerFixture server)
 {
     [Fact]
     public async Task Config_loads_into_URLDATA_and_an_unreachable_server_is_reported()

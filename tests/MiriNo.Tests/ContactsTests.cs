@@ -53,7 +53,7 @@ public class ContactsTests
         Assert.Equal(2, await Add(a, b));
         As(b);
         var note = (await friends.RequestNewFriendList(new RequestNewFriendListModel { pageIndex = "0", pageSize = "100" }))!.data.Single();
-        Assert.Equal((a.userId, 500), (note.UserId, note.Type));
+        Assert.Equal((a.userId, (int)kWCMessageType.FriendRequest), (note.UserId, note.Type));
     }
 
     [Fact]
@@ -63,7 +63,7 @@ public class ContactsTests
         Assert.Equal([b.userId], await FriendIds());
         Assert.Equal(b.nickname, new FriendRepo().GetByUserId(b.userId).NickName);
         var note = (await friends.RequestNewFriendList(new RequestNewFriendListModel { pageIndex = "0", pageSize = "100" }))!.data.Single();
-        Assert.Equal((b.userId, 501), (note.UserId, note.Type));
+        Assert.Equal((b.userId, (int)kWCMessageType.RequestAgree), (note.UserId, note.Type));
 
         Assert.Equal(3, await Add(b, a));
         Assert.Equal([a.userId], await FriendIds());
@@ -95,7 +95,7 @@ public class ContactsTests
         As(b);
         Assert.Empty(await FriendIds());
         var note = (await friends.RequestNewFriendList(new RequestNewFriendListModel { pageIndex = "0", pageSize = "100" }))!.data.First();
-        Assert.Equal((a.userId, 505), (note.UserId, note.Type));
+        Assert.Equal((a.userId, (int)kWCMessageType.DeleteFriend), (note.UserId, note.Type));
     }
 
     [Fact]
