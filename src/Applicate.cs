@@ -17,7 +17,7 @@ namespace MiriNo
         /// <summary>
         /// 当前登录账号
         /// </summary>
-        public static DataOfUserDetial MyAccount { get; set; }
+        public static DataOfUserDetail MyAccount { get; set; }
 
         /// <summary>
         /// 登录令牌，进入程序时设置

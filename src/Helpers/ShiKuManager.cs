@@ -108,7 +108,7 @@ namespace MiriNo.Helpers
             MessengerTypeEnum? type = msg.type switch
             {
                 kWCMessageType.RequestAgree or kWCMessageType.RequestFriendDirectly => MessengerTypeEnum.BecomeFriend,
-                kWCMessageType.DeleteFriend or kWCMessageType.BlackFriend => MessengerTypeEnum.DeleteFriendByOthrs,
+                kWCMessageType.DeleteFriend or kWCMessageType.BlackFriend => MessengerTypeEnum.DeleteFriendByOthers,
                 kWCMessageType.RoomInvite => MessengerTypeEnum.GroupInvitation,
                 kWCMessageType.RoomDissolve => MessengerTypeEnum.LeaveGroup,
                 _ => null

@@ -21,6 +21,6 @@ namespace MiriNo.Helpers
         /// <summary>
         /// 秒级时间戳格式化为本地时间
         /// </summary>
-        public static string FromatTime(long time, string format) => DateTimeOffset.FromUnixTimeSeconds(time).LocalDateTime.ToString(format);
+        public static string FormatTime(long time, string format) => DateTimeOffset.FromUnixTimeSeconds(time).LocalDateTime.ToString(format);
     }
 }

@@ -8,7 +8,7 @@ namespace MiriNo.Repositories
     public interface IRoomMemberRepo
     {
         int InsertOrUpdate(RoomMemberEntity entity);
-        RoomMemberEntity GetRommMember(RoomMemberEntity entity);
+        RoomMemberEntity GetRoomMember(RoomMemberEntity entity);
         int UpdateMemberNickname(RoomMemberEntity entity);
         int UpdateRole(RoomMemberEntity entity);
     }

@@ -34,7 +34,7 @@ namespace MiriNo.Repositories
             // A message without messageId is never stored, because every update, delete and lookup
             // in this class finds rows by messageId alone.
             if (string.IsNullOrEmpty(entity.messageId)) return 0;
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 using var db = DBSetting.SQLiteDBContext;
                 try
@@ -63,7 +63,7 @@ namespace MiriNo.Repositories
         {
             // Unlike InsertData, this has no messageId check and no try/catch, so a failing insert
             // reaches the caller as an exception.
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 return db.Storageable(entity).As(entity.TableName).ToStorage().AsInsertable
@@ -80,7 +80,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public bool IsExist(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 return db.Queryable<MessageEntity>().AS(entity.TableName).Where(m => m.messageId == entity.messageId).Any();
@@ -96,7 +96,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public int UpdateFilename(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 return db.Updateable<MessageEntity>()
@@ -114,7 +114,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public int UpdateIsUpload(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 return db.Updateable<MessageEntity>().SetColumns(it => new MessageEntity { isUpload = entity.isUpload })
@@ -130,7 +130,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public int UpdateIsSend(MessageEntity entity, int isSendState)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 return db.Updateable<MessageEntity>().SetColumns(it => new MessageEntity { isSend = isSendState })
@@ -147,7 +147,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public int UpdateIsRead(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 // The in-memory entity is marked read and sent as well, so the caller sees the
                 // same state that is written to the row.
@@ -186,7 +186,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public int UpdateChangeTip(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 return DBSetting.SQLiteDBContext.Updateable<MessageEntity>().SetColumns(it => new MessageEntity { type = kWCMessageType.Remind, content = entity.content })
                     .Where(m => m.messageId == entity.messageId).AS(entity.TableName).ExecuteCommand();
@@ -202,7 +202,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public int UpdateIsReadPersons(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 return db.Updateable<MessageEntity>().SetColumns(it => new MessageEntity
@@ -222,7 +222,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public int UpdateData(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 return db.Updateable(entity).Where(m => m.messageId == entity.messageId).AS(entity.TableName).ExecuteCommand();
@@ -397,7 +397,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public int DeleteData(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 return db.Deleteable<MessageEntity>().AS(entity.TableName).Where(m => m.messageId == entity.messageId)
@@ -413,7 +413,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public MessageEntity GetMessageEntity(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var msg = DBSetting.SQLiteDBContext.Queryable<MessageEntity>().AS(entity.TableName).Single(m => m.messageId == entity.messageId);
                 // A missing message gives a new empty entity instead of null, so callers must
@@ -430,7 +430,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public int DeleteTable(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 // Every row is removed but the table itself stays in place.
@@ -446,7 +446,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public int DeleteMessageLow(MessageEntity entity, double lowTime)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 // Messages with timeSend exactly equal to lowTime are kept.
@@ -464,7 +464,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public MessageEntity GetLastMessage(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 // ROWID DESC takes the most recently inserted row rather than the latest timeSend,
@@ -485,7 +485,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public List<MessageEntity> GetAllUnReadMessages(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 // Only incoming messages from FromId that were sent and are still unread are
@@ -505,7 +505,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public bool HasAnyReadMessage(MessageEntity entity)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 var db = DBSetting.SQLiteDBContext;
                 // Withdrawn messages and read receipts are excluded, so only an ordinary message
@@ -526,7 +526,7 @@ namespace MiriNo.Repositories
         /// <returns></returns>
         public List<MessageEntity> LoadRecordMsg(MessageEntity entity, int pageIndex, int pageSize = 30)
         {
-            if (CreatMessageTable(entity))
+            if (CreateMessageTable(entity))
             {
                 return DBSetting.SQLiteDBContext.Queryable<MessageEntity>().AS(entity.TableName)
                     .Where(it => it.type != kWCMessageType.IsRead).Where(it => it.type != kWCMessageType.Withdraw)
@@ -555,7 +555,7 @@ namespace MiriNo.Repositories
         /// </summary>
         /// <param name="entity"></param>
         /// <returns></returns>
-        public bool CreatMessageTable(MessageEntity entity)
+        public bool CreateMessageTable(MessageEntity entity)
         {
             // An empty ToId is filled with myUserId before the table name is read, which can
             // change the table name; this writes into the caller's entity.
@@ -588,7 +588,7 @@ namespace MiriNo.Repositories
             }
             catch (Exception e)
             {
-                _logger.LogError(e, $@"CreatMessageTable Error: " + entity.TableName);
+                _logger.LogError(e, $@"CreateMessageTable Error: " + entity.TableName);
                 return false;
             }
         }

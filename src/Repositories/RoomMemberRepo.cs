@@ -25,7 +25,7 @@ namespace MiriNo.Repositories
         /// <summary>
         /// 按群与用户取成员，没有时为 null
         /// </summary>
-        public RoomMemberEntity GetRommMember(RoomMemberEntity entity)
+        public RoomMemberEntity GetRoomMember(RoomMemberEntity entity)
             => Db.Queryable<RoomMemberEntity>().Single(m => m.RoomId == entity.RoomId && m.UserId == entity.UserId);
 
         public int UpdateMemberNickname(RoomMemberEntity entity)

@@ -214,7 +214,7 @@ namespace MiriNo.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<ApiResponse?> RequestUpdateRoomeMember(RequestUpdateRoomeMemberModel model)
+        public async Task<ApiResponse?> RequestUpdateRoomMember(RequestUpdateRoomMemberModel model)
         {
 
             // Uses the same room/member/update route as RequestBannedMember and
@@ -664,7 +664,7 @@ namespace MiriNo.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<ApiResponse?> RequestAllowShowGroupMamber(RequestAllowShowGroupMamberModel model)
+        public async Task<ApiResponse?> RequestAllowShowGroupMember(RequestAllowShowGroupMemberModel model)
         {
             var dic = new Dictionary<string, string>
             {
@@ -765,7 +765,7 @@ namespace MiriNo.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<ApiResponse?> RequestAssignGroupnIvisibleUser(RequestAssignGroupnIvisibleUserModel model)
+        public async Task<ApiResponse?> RequestAssignGroupInvisibleUser(RequestAssignGroupInvisibleUserModel model)
         {
             // Same key layout as RequestAssignGroupAdmin, but sent to setInvisibleGuardian.
             var dic = new Dictionary<string, string>
@@ -818,7 +818,7 @@ namespace MiriNo.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<ApiResponse?> RequestAllowMamberConference(RequestAllowMamberConferenceModel model)
+        public async Task<ApiResponse?> RequestAllowMemberConference(RequestAllowMemberConferenceModel model)
         {
             var dic = new Dictionary<string, string>
             {
@@ -844,7 +844,7 @@ namespace MiriNo.Services
         /// </summary>
         /// <param name="userId"></param>
         /// <param name="allowConference"></param>
-        public void UpdateAllowMamberConference(String userId, int allowConference)
+        public void UpdateAllowMemberConference(String userId, int allowConference)
         {
             _friendRepo.UpdateAllowConference(userId, allowConference);
         }
@@ -924,7 +924,7 @@ namespace MiriNo.Services
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public async Task<ApiResponse?> RequestAllowMemeberDirectMessag(AllowMemeberDirectMessagModel model)
+        public async Task<ApiResponse?> RequestAllowMemberDirectMessage(AllowMemberDirectMessageModel model)
         {
             var dic = new Dictionary<string, string>
             {
@@ -949,7 +949,7 @@ namespace MiriNo.Services
         /// </summary>
         /// <param name="userId"></param>
         /// <param name="allowSendCard"></param>
-        public void UpdateAllowMemeberDirectMessage(String userId, int allowSendCard)
+        public void UpdateAllowMemberDirectMessage(String userId, int allowSendCard)
         {
             _friendRepo.UpdateAllowSendCard(userId, allowSendCard);
         }
@@ -1174,9 +1174,9 @@ namespace MiriNo.Services
         /// </summary>
         /// <param name="entity"></param>
         /// <returns></returns>
-        public RoomMemberEntity GetRommMember(RoomMemberEntity entity)
+        public RoomMemberEntity GetRoomMember(RoomMemberEntity entity)
         {
-            return _roomMemberRepo.GetRommMember(entity);
+            return _roomMemberRepo.GetRoomMember(entity);
         }
 
         /// <summary>

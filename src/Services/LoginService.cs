@@ -20,7 +20,7 @@ namespace MiriNo.Services
         /// <summary>
         /// 登录（载荷加密同注册）；成功时 data 为解密后的账号，并设为 Applicate.MyAccount
         /// </summary>
-        public async Task<ApiResponse<DataOfUserDetial>?> RequestLogin(RequestLoginCodeModel model)
+        public async Task<ApiResponse<DataOfUserDetail>?> RequestLogin(RequestLoginCodeModel model)
         {
             var jsonObj = new Dictionary<string, string>
             {
@@ -52,10 +52,10 @@ namespace MiriNo.Services
             }
 
             var result = JsonConvert.DeserializeObject<ApiResponse<RequestHttpRegistResult>>(await response.Content.ReadAsStringAsync())!;
-            var ret = new ApiResponse<DataOfUserDetial> { resultCode = result.resultCode, resultMsg = result.resultMsg };
+            var ret = new ApiResponse<DataOfUserDetail> { resultCode = result.resultCode, resultMsg = result.resultMsg };
             if (result.resultCode == 1)
             {
-                ret.data = JsonConvert.DeserializeObject<DataOfUserDetial>(AES.NewString(AES.DecryptBase64(result.data.data, code)))!;
+                ret.data = JsonConvert.DeserializeObject<DataOfUserDetail>(AES.NewString(AES.DecryptBase64(result.data.data, code)))!;
                 ret.data.password = model.password;
                 Applicate.MyAccount = ret.data;
             }

@@ -100,7 +100,7 @@ namespace MiriNo.Services
                 }
 
                 var jsonStr = AES.NewString(AES.DecryptBase64(apiResponse.data!.data, code));
-                var userInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<DataOfUserDetial>(jsonStr);
+                var userInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<DataOfUserDetail>(jsonStr);
 
                 userInfo.Telephone = telephone;
                 userInfo.password = password;

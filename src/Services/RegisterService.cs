@@ -15,7 +15,7 @@ namespace MiriNo.Services
             _httpClientFactory = provider.GetRequiredService<IHttpClientFactory>();
         }
 
-        public async Task<ApiResponse?> RequesVerifyPhone(string telephone, string pwd, string areaCode, string inviteCode, string rcode)
+        public async Task<ApiResponse?> RequestVerifyPhone(string telephone, string pwd, string areaCode, string inviteCode, string rcode)
         {
             var dict = new Dictionary<string, string>
             {

@@ -24,10 +24,10 @@ public class AccountServicesTests(ServerFixture server)
     public async Task Verify_phone_passes_a_new_phone_and_refuses_a_registered_one()
     {
         var service = new RegisterService(server.Provider);
-        Assert.Equal(1, (await service.RequesVerifyPhone(ServerFixture.NextPhone(), "", "86", "", ""))!.resultCode);
+        Assert.Equal(1, (await service.RequestVerifyPhone(ServerFixture.NextPhone(), "", "86", "", ""))!.resultCode);
 
         var me = await server.NewUser();
-        var taken = await service.RequesVerifyPhone(me.Telephone, "", "86", "", "");
+        var taken = await service.RequestVerifyPhone(me.Telephone, "", "86", "", "");
         Assert.NotEqual(1, taken!.resultCode);
         Assert.NotEmpty(taken.resultMsg);
     }

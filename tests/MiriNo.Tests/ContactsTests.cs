@@ -24,7 +24,7 @@ public class ContactsTests
         DataFolder = Directory.CreateTempSubdirectory().FullName;
     }
 
-    async Task<int> Add(DataOfUserDetial from, DataOfUserDetial to)
+    async Task<int> Add(DataOfUserDetail from, DataOfUserDetail to)
     {
         As(from);
         return (await friends.RequestAddFriend(new RequestAddFriendModel { toUserId = to.userId }))!.resultCode;
@@ -32,7 +32,7 @@ public class ContactsTests
 
     async Task<List<string>> FriendIds() => (await friends.RequestFriendList(new RequestFriendListModel()))!.data.Select(f => f.UserId).ToList();
 
-    async Task<(DataOfUserDetial, DataOfUserDetial)> Friends()
+    async Task<(DataOfUserDetail, DataOfUserDetail)> Friends()
     {
         var a = await server.NewUser();
         var b = await server.NewUser();

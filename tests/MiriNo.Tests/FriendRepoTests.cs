@@ -14,7 +14,7 @@ public class FriendRepoTests
     public FriendRepoTests()
     {
         DataFolder = Directory.CreateTempSubdirectory().FullName;
-        Applicate.MyAccount = new DataOfUserDetial { userId = "me" };
+        Applicate.MyAccount = new DataOfUserDetail { userId = "me" };
         friends.InsertOrUpdate(new FriendEntity { UserId = "f", NickName = "Ann" });
     }
 
@@ -55,7 +55,7 @@ public class FriendRepoTests
     [Fact]
     public void EachAccountHasItsOwnList()
     {
-        Applicate.MyAccount = new DataOfUserDetial { userId = "other" };
+        Applicate.MyAccount = new DataOfUserDetail { userId = "other" };
         Assert.Null(friends.GetByUserId("f"));
     }
 
@@ -65,8 +65,8 @@ public class FriendRepoTests
         members.InsertOrUpdate(new RoomMemberEntity { RoomId = "r", UserId = "a", Role = 3 });
         members.InsertOrUpdate(new RoomMemberEntity { RoomId = "r", UserId = "b", Role = 3 });
         members.UpdateRole(new RoomMemberEntity { RoomId = "r", UserId = "a", Role = 2 });
-        Assert.Equal(2, members.GetRommMember(new() { RoomId = "r", UserId = "a" }).Role);
-        Assert.Equal(3, members.GetRommMember(new() { RoomId = "r", UserId = "b" }).Role);
+        Assert.Equal(2, members.GetRoomMember(new() { RoomId = "r", UserId = "a" }).Role);
+        Assert.Equal(3, members.GetRoomMember(new() { RoomId = "r", UserId = "b" }).Role);
     }
 
     [Fact]
@@ -74,6 +74,6 @@ public class FriendRepoTests
     {
         members.InsertOrUpdate(new RoomMemberEntity { RoomId = "r", UserId = "a", NickName = "x" });
         members.InsertOrUpdate(new RoomMemberEntity { RoomId = "r", UserId = "a", NickName = "y" });
-        Assert.Equal("y", members.GetRommMember(new() { RoomId = "r", UserId = "a" }).NickName);
+        Assert.Equal("y", members.GetRoomMember(new() { RoomId = "r", UserId = "a" }).NickName);
     }
 }

@@ -34,7 +34,7 @@ public sealed class ServerFixture : IAsyncLifetime
     public static string NextPhone() => Interlocked.Increment(ref _phone).ToString();
 
     /// <summary>Registers a new user through RegisterInfoService and signs it in (Applicate.MyAccount and Access_Token).</summary>
-    public async Task<DataOfUserDetial> NewUser(string password = "secret", string? avatarPath = null)
+    public async Task<DataOfUserDetail> NewUser(string password = "secret", string? avatarPath = null)
     {
         var phone = NextPhone();
         var result = await new RegisterInfoService(Provider).RequestHttpRegist("u" + phone, "1", "0", "1", "0", "0", avatarPath, phone, password, "86", null, null);
@@ -44,7 +44,7 @@ public sealed class ServerFixture : IAsyncLifetime
     }
 
     /// <summary>Acts as that user from here on.</summary>
-    public static void As(DataOfUserDetial user) => (Applicate.MyAccount, Applicate.Access_Token) = (user, user.access_token);
+    public static void As(DataOfUserDetail user) => (Applicate.MyAccount, Applicate.Access_Token) = (user, user.access_token);
 }
 
 [CollectionDefinition("server")]

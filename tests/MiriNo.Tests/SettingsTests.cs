@@ -60,7 +60,7 @@ public class GeneralSettingTests
     public void Clears_remove_local_friends_chat_records_and_downloads()
     {
         DataFolder = Directory.CreateTempSubdirectory().FullName;
-        Applicate.MyAccount = new DataOfUserDetial { userId = "me" };
+        Applicate.MyAccount = new DataOfUserDetail { userId = "me" };
         var friends = new FriendRepo();
         friends.InsertOrUpdate(new FriendEntity { UserId = "f", Content = "hi", MsgNum = 2 });
         using (var db = SQLiteDBContext)

@@ -19,7 +19,7 @@ public class WalletTests(ServerFixture server)
     /// Sends a red envelope as ChatBoxVM does (pay PIN "123456" set first; the code's mac is keyed by the PIN's MD5),
     /// through the server's paths, since ChatBoxService needs the WPF app. Answers the last reply.
     /// </summary>
-    internal static async Task<JObject> SendRaw(ServerFixture server, DataOfUserDetial sender, string toUserId, string money)
+    internal static async Task<JObject> SendRaw(ServerFixture server, DataOfUserDetail sender, string toUserId, string money)
     {
         using var http = new HttpClient();
         async Task<JObject> Get(string path, Dictionary<string, string> query)

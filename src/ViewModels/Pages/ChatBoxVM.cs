@@ -178,7 +178,7 @@ namespace MiriNo.ViewModels.Pages
         /// 用户详情信息弹窗开关
         /// </summary>
         [ObservableProperty]
-        private bool isUserInfoDetailFlyoutFlyoutOpen = false;
+        private bool isUserInfoDetailFlyoutOpen = false;
 
         /// <summary>
         /// 输入框表情包选择页
@@ -202,7 +202,7 @@ namespace MiriNo.ViewModels.Pages
         /// 需要加载到图片预览组件的url
         /// </summary>
         [ObservableProperty]
-        private string imageForViwer;
+        private string imageForViewer;
 
         /// <summary>
         /// 准备进行逐条转发的消息
@@ -262,7 +262,7 @@ namespace MiriNo.ViewModels.Pages
         /// 允许给群成员发送私信
         /// </summary>
         [ObservableProperty]
-        private bool isAllowMemeberDirectMessageChecked;
+        private bool isAllowMemberDirectMessageChecked;
 
         /// <summary>
         /// 允许成员邀请群内好友加入
@@ -274,7 +274,7 @@ namespace MiriNo.ViewModels.Pages
         /// 允许成员查看群成员
         /// </summary>
         [ObservableProperty]
-        private bool isAllowShowGroupMamberChecked;
+        private bool isAllowShowGroupMemberChecked;
 
         /// <summary>
         /// A status change makes ShowRoomRobotCommand re-query CanExecute, so controls bound to
@@ -295,7 +295,7 @@ namespace MiriNo.ViewModels.Pages
         bool isAllowMemberUploadChecked;
 
         [ObservableProperty]
-        bool isAllowMamberConferenceChecked;
+        bool isAllowMemberConferenceChecked;
 
         [ObservableProperty]
         bool isAllowMemberCourseChecked;
@@ -551,7 +551,7 @@ namespace MiriNo.ViewModels.Pages
 
         static void NotifyRedEnvelopeRecords(MessengerTypeEnum type) => WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum>(type));
 
-        static string RecordTime(string seconds) => TimeHelper.FromatTime(long.Parse(seconds), "yyyy-MM-dd HH:mm");
+        static string RecordTime(string seconds) => TimeHelper.FormatTime(long.Parse(seconds), "yyyy-MM-dd HH:mm");
 
         /// <summary>
         /// 下一页领取记录：加载时暂停滚动加载，不足一页时停止
@@ -766,7 +766,7 @@ namespace MiriNo.ViewModels.Pages
             foreach (var m in members.data)
                 _roomMemberRepo.InsertOrUpdate(new RoomMemberEntity { RoomId = roomId, UserId = m.UserId, NickName = m.NickName, Role = m.Role });
             GroupMembers = new(members.data);
-            Role = (RoomMemberRoleEnum)(_chatBoxService.GetRommMember(new RoomMemberEntity { RoomId = roomId, UserId = Applicate.MyAccount.userId })?.Role ?? (int)RoomMemberRoleEnum.Member);
+            Role = (RoomMemberRoleEnum)(_chatBoxService.GetRoomMember(new RoomMemberEntity { RoomId = roomId, UserId = Applicate.MyAccount.userId })?.Role ?? (int)RoomMemberRoleEnum.Member);
             LoadGroupManage(room.data);
             // 普通成员在自己被禁言或全员禁言期间不能发言
             if (!IsGroupManager && (IsBannedAllChecked || Me?.IsBanned == true)) IsEnableInput = false;
@@ -987,7 +987,7 @@ namespace MiriNo.ViewModels.Pages
         {
             if (SelectedMessage is not { Type: kWCMessageType.Image } message) return;
             var entity = GetEntity(message);
-            ImageForViwer = message.IsFileExist ? entity.fileName : entity.content;
+            ImageForViewer = message.IsFileExist ? entity.fileName : entity.content;
             await new ImagePreviewContentDialog(_contentDialogService.GetDialogHost()) { DataContext = this }.ShowAsync();
         }
 
@@ -1115,7 +1115,7 @@ namespace MiriNo.ViewModels.Pages
             if (!IsOk(await _chatBoxService.RequestUpdateRemarkName(new RequestUpdateRemarkNameModel { toUserId = SelectedFriend.UserId, remarkName = RemarkName ?? string.Empty }))) return;
             _chatBoxService.UpdateRemarkName(SelectedFriend.UserId, RemarkName);
             SelectedFriend.RemarkName = RemarkName;
-            WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, Friend>(MessengerTypeEnum.UpdateFriendRemakName, SelectedFriend));
+            WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, Friend>(MessengerTypeEnum.UpdateFriendRemarkName, SelectedFriend));
             IsRemarkNameEnabled = false;
             IsShowRemarkNameEdit = Visibility.Collapsed;
             RefreshChatList();
@@ -1191,7 +1191,7 @@ namespace MiriNo.ViewModels.Pages
         /// </summary>
         void OpenUserInfo(string userId)
         {
-            IsUserInfoDetailFlyoutFlyoutOpen = true;
+            IsUserInfoDetailFlyoutOpen = true;
             WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, string>(MessengerTypeEnum.FriendDetailData, userId));
         }
         #endregion 聊天
@@ -1272,11 +1272,11 @@ namespace MiriNo.ViewModels.Pages
             IsShowReadNumChecked = room.showRead == 1;
             IsGroupInviteConfirmChecked = room.isNeedVerify == 1;
             IsRemoveMemberNoticeChecked = room.isAttritionNotice == 1;
-            IsAllowMemeberDirectMessageChecked = room.allowSendCard == 1;
+            IsAllowMemberDirectMessageChecked = room.allowSendCard == 1;
             IsAllowMemberInviteFriendChecked = room.allowInviteFriend == 1;
-            IsAllowShowGroupMamberChecked = room.showMember == 1;
+            IsAllowShowGroupMemberChecked = room.showMember == 1;
             IsAllowMemberUploadChecked = room.allowUploadFile == 1;
-            IsAllowMamberConferenceChecked = room.allowConference == 1;
+            IsAllowMemberConferenceChecked = room.allowConference == 1;
             IsAllowMemberCourseChecked = room.allowSpeakCourse == 1;
             IsRobotUISwitchChecked = room.robotStatus == (int)RoomRobotStatusEnum.On;
             _isLoadingRoom = false;
@@ -1327,20 +1327,20 @@ namespace MiriNo.ViewModels.Pages
         partial void OnIsRemoveMemberNoticeCheckedChanged(bool value) =>
             UpdateRoom(value, v => _chatBoxService.RequestRemoveMemberNotice(new RequestRemoveMemberNoticeModel { roomId = RoomId, isAttritionNotice = v }));
 
-        partial void OnIsAllowMemeberDirectMessageCheckedChanged(bool value) =>
-            UpdateRoom(value, v => _chatBoxService.RequestAllowMemeberDirectMessag(new AllowMemeberDirectMessagModel { roomId = RoomId, allowSendCard = v }), _chatBoxService.UpdateAllowMemeberDirectMessage);
+        partial void OnIsAllowMemberDirectMessageCheckedChanged(bool value) =>
+            UpdateRoom(value, v => _chatBoxService.RequestAllowMemberDirectMessage(new AllowMemberDirectMessageModel { roomId = RoomId, allowSendCard = v }), _chatBoxService.UpdateAllowMemberDirectMessage);
 
         partial void OnIsAllowMemberInviteFriendCheckedChanged(bool value) =>
             UpdateRoom(value, v => _chatBoxService.RequestAllowMemberInviteFriend(new RequestAllowMemberInviteFriendModel { roomId = RoomId, allowInviteFriend = v }), _chatBoxService.UpdateAllowInviteFriend);
 
-        partial void OnIsAllowShowGroupMamberCheckedChanged(bool value) =>
-            UpdateRoom(value, v => _chatBoxService.RequestAllowShowGroupMamber(new RequestAllowShowGroupMamberModel { roomId = RoomId, showMember = v }), _chatBoxService.UpdateShowMember);
+        partial void OnIsAllowShowGroupMemberCheckedChanged(bool value) =>
+            UpdateRoom(value, v => _chatBoxService.RequestAllowShowGroupMember(new RequestAllowShowGroupMemberModel { roomId = RoomId, showMember = v }), _chatBoxService.UpdateShowMember);
 
         partial void OnIsAllowMemberUploadCheckedChanged(bool value) =>
             UpdateRoom(value, v => _chatBoxService.RequestAllowMemberUpload(new RequestAllowMemberUploadModel { roomId = RoomId, allowUploadFile = v }), _chatBoxService.UpdateAllowMemberUpload);
 
-        partial void OnIsAllowMamberConferenceCheckedChanged(bool value) =>
-            UpdateRoom(value, v => _chatBoxService.RequestAllowMamberConference(new RequestAllowMamberConferenceModel { roomId = RoomId, allowConference = v }), _chatBoxService.UpdateAllowMamberConference);
+        partial void OnIsAllowMemberConferenceCheckedChanged(bool value) =>
+            UpdateRoom(value, v => _chatBoxService.RequestAllowMemberConference(new RequestAllowMemberConferenceModel { roomId = RoomId, allowConference = v }), _chatBoxService.UpdateAllowMemberConference);
 
         partial void OnIsAllowMemberCourseCheckedChanged(bool value) =>
             UpdateRoom(value, v => _chatBoxService.RequestAllowMemberCourse(new RequestAllowMemberCourseModel { roomId = RoomId, allowSpeakCourse = v }), _chatBoxService.UpdateAllowMemberCourse);
@@ -1448,7 +1448,7 @@ namespace MiriNo.ViewModels.Pages
         [RelayCommand]
         async Task ShowGroupMember()
         {
-            if (!IsGroupManager && !IsAllowShowGroupMamberChecked)
+            if (!IsGroupManager && !IsAllowShowGroupMemberChecked)
             {
                 Warn("群主已关闭查看群成员");
                 return;
@@ -1488,10 +1488,10 @@ namespace MiriNo.ViewModels.Pages
         }
 
         [RelayCommand]
-        async Task MenuAssignGroupnIvisibleUser(RoomMember member)
+        async Task MenuAssignGroupInvisibleUser(RoomMember member)
         {
             var role = member.Role == (int)RoomMemberRoleEnum.Invisible ? RoomMemberRoleEnum.Member : RoomMemberRoleEnum.Invisible;
-            if (IsOk(await _chatBoxService.RequestAssignGroupnIvisibleUser(new RequestAssignGroupnIvisibleUserModel { roomId = RoomId, touserId = member.UserId, type = ((int)role).ToString() })))
+            if (IsOk(await _chatBoxService.RequestAssignGroupInvisibleUser(new RequestAssignGroupInvisibleUserModel { roomId = RoomId, touserId = member.UserId, type = ((int)role).ToString() })))
                 SetMemberRole(member, role);
         }
 
@@ -1566,7 +1566,7 @@ namespace MiriNo.ViewModels.Pages
         /// </summary>
         async Task InviteAsync(List<RoomMember> invite)
         {
-            if (!IsOk(await _chatBoxService.RequestUpdateRoomeMember(new RequestUpdateRoomeMemberModel { roomId = RoomId, text = string.Join(",", invite.Select(m => m.UserId)) }))) return;
+            if (!IsOk(await _chatBoxService.RequestUpdateRoomMember(new RequestUpdateRoomMemberModel { roomId = RoomId, text = string.Join(",", invite.Select(m => m.UserId)) }))) return;
             await Send(kWCMessageType.RoomInvite, $"{Applicate.MyAccount.nickname} 邀请 {string.Join("、", invite.Select(m => m.NickName))} 加入了群聊");
             var members = await _chatBoxService.RequestRoomMember(new RequestRoomMemberModel { roomId = RoomId });
             if (IsOk(members)) GroupMembers = new(members.data);

@@ -62,7 +62,7 @@ namespace MiriNo.ViewModels.Pages
             // 好友增减时重新加载
             WeakReferenceMessenger.Default.Register<MessengerType<MessengerTypeEnum, Friend>>(this, async (r, m) =>
             {
-                if (m.Type is MessengerTypeEnum.BecomeFriend or MessengerTypeEnum.DeleteFriend or MessengerTypeEnum.DeleteFriendByOthrs)
+                if (m.Type is MessengerTypeEnum.BecomeFriend or MessengerTypeEnum.DeleteFriend or MessengerTypeEnum.DeleteFriendByOthers)
                     await LoadAsync();
             });
             LoadAsync();

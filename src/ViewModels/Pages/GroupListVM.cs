@@ -112,7 +112,7 @@ namespace MiriNo.ViewModels.Pages
             {
                 jid = Guid.NewGuid().ToString("N"),
                 name = dialog.GroupNameTB.Text,
-                desc = dialog.GroupDescriptinoTB.Text,
+                desc = dialog.GroupDescriptionTB.Text,
                 text = string.Join(",", SelectedFriends.Select(f => f.UserId)),
             });
             if (!Succeeded(res)) return;

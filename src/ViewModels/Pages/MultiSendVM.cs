@@ -127,7 +127,7 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
                     // refresh on every BecomeFriend.
                     WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum>(MessengerTypeEnum.RefreshMultiSendFriendList));
                 }
-                else if (m.Type is MessengerTypeEnum.DeleteFriend or MessengerTypeEnum.DeleteFriendByOthrs)
+                else if (m.Type is MessengerTypeEnum.DeleteFriend or MessengerTypeEnum.DeleteFriendByOthers)
                 {
                     if (MultiSendFriendList.FirstOrDefault(x => x.UserId == m.Value.UserId) is Friend friend)
                     {
@@ -141,7 +141,7 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
                     }
                     WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum>(MessengerTypeEnum.RefreshMultiSendFriendList));
                 }
-                else if (m.Type == MessengerTypeEnum.UpdateFriendRemakName)
+                else if (m.Type == MessengerTypeEnum.UpdateFriendRemarkName)
                 {
                     var friend = MultiSendFriendList.FirstOrDefault(x => x.UserId == m.Value.UserId);
                     if (friend is not null)
@@ -372,7 +372,7 @@ public partial class MultiSendVM(IServiceProvider provider) : ObservableObject, 
     private async Task LoadMultiSendRecordDetailAsync(RequestMultiSendResult record)
     {
         var res = await _multiSendService.RequestGetSendMsgRecord(new RequestGetSendMsgRecordModel { id = record.id });
-        if (Succeeded(res)) MultiSendRecordDetail = $"{TimeHelper.FromatTime(record.time, "yyyy-MM-dd HH:mm")} 发给：{res.data.names}";
+        if (Succeeded(res)) MultiSendRecordDetail = $"{TimeHelper.FormatTime(record.time, "yyyy-MM-dd HH:mm")} 发给：{res.data.names}";
     }
 
     private bool Succeeded(ApiResponse? res) => _snackbarService.IsOk(res);

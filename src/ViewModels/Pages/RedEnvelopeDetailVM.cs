@@ -21,14 +21,14 @@ namespace MiriNo.ViewModels.Pages
         private readonly AvatarService _avatarService;
         private readonly ShiKuManager _shiKuManager;
         private readonly IMapper _mapper;
-        private readonly ILogger<UserInfoDetailVM> _logger;
+        private readonly ILogger<RedEnvelopeDetailVM> _logger;
         public RedEnvelopeDetailVM(IServiceProvider provider)
         {
             _redEnvelopeDetailService = provider.GetRequiredService<RedEnvelopeDetailService>();
             _avatarService = provider.GetRequiredService<AvatarService>();
             _shiKuManager = provider.GetRequiredService<ShiKuManager>();
             _mapper = provider.GetRequiredService<IMapper>();
-            _logger = provider.GetRequiredService<ILogger<UserInfoDetailVM>>();
+            _logger = provider.GetRequiredService<ILogger<RedEnvelopeDetailVM>>();
             // Not awaited. Registration runs before the first await, and that await is already
             // complete, so the handler is registered by the time the constructor returns.
             InitializeAsync();
@@ -76,7 +76,7 @@ namespace MiriNo.ViewModels.Pages
                         foreach (var item in RedEnvelopeDetail.List)
                         {
                             item.Avatar = await _avatarService.LoadAvatarAsync(new Friend() { UserId = $"{item.UserId}" }, 4320, false, true);
-                            item.TimeText = TimeHelper.FromatTime(item.Time, "yyyy-MM-dd HH:mm:ss");
+                            item.TimeText = TimeHelper.FormatTime(item.Time, "yyyy-MM-dd HH:mm:ss");
                             item.MoneyText = $"{item.Money:0.00}";
                         }
 
@@ -88,7 +88,7 @@ namespace MiriNo.ViewModels.Pages
                             // Only an open with resultCode 1 counts as received; a missing or
                             // refused open returns before the receipt is reported.
                             if (openRedEnvelopeResult?.resultCode != 1) return;
-                            HasRedEnvelopeRecevied = false;
+                            HasRedEnvelopeReceived = false;
                             // The sender is built from the raw response data, not from the mapped
                             // RedEnvelopeDetail.
                             var friend = new Friend() { UserId = $"{redEnvelopeDetailResult.data.packet.userId}", NickName = redEnvelopeDetailResult.data.packet.userName };
@@ -97,7 +97,7 @@ namespace MiriNo.ViewModels.Pages
                         }
                         else
                         {
-                            HasRedEnvelopeRecevied = true;
+                            HasRedEnvelopeReceived = true;
                         }
                         return;
                     }
@@ -126,6 +126,6 @@ namespace MiriNo.ViewModels.Pages
         private RedEnvelopeDetail redEnvelopeDetail;
 
         [ObservableProperty]
-        private bool hasRedEnvelopeRecevied;
+        private bool hasRedEnvelopeReceived;
     }
 }

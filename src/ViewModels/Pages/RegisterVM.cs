@@ -39,7 +39,7 @@ namespace MiriNo.ViewModels.Pages
                 ErrorMessage = "手机号和密码不能为空";
                 return;
             }
-            var result = await _registerService.RequesVerifyPhone(Telephone, Password, AreaCode, InviteCode, string.Empty);
+            var result = await _registerService.RequestVerifyPhone(Telephone, Password, AreaCode, InviteCode, string.Empty);
             if (result?.resultCode != 1)
             {
                 ErrorMessage = result?.resultMsg ?? "响应失败";

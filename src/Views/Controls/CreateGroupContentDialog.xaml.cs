@@ -125,7 +125,7 @@ public partial class CreateGroupContentDialog : ContentDialog
                 messageBox.IsPrimaryButtonEnabled = false;
                 await messageBox.ShowDialogAsync();
             }
-            else if (string.IsNullOrWhiteSpace(this.GroupDescriptinoTB.Text))
+            else if (string.IsNullOrWhiteSpace(this.GroupDescriptionTB.Text))
             {
                 MessageBox messageBox = new MessageBox();
                 messageBox.Title = "提示";

@@ -142,7 +142,7 @@ namespace MiriNo.Views.Controls
                     Wpf.Ui.Controls.MenuItem assignGroupInvisibleUserMenuItem = new Wpf.Ui.Controls.MenuItem() { Header = member.Role == (int)RoomMemberRoleEnum.Invisible ? "取消隐身人" : "指定隐身人", CommandParameter = ((FrameworkElement)cm.PlacementTarget).DataContext, Visibility = Visibility.Collapsed, IsEnabled = false };
                     System.Windows.Data.Binding assignGroupInvisibleUserMenubind = new System.Windows.Data.Binding()
                     {
-                        Path = new PropertyPath("DataContext.MenuAssignGroupnIvisibleUserCommand"),
+                        Path = new PropertyPath("DataContext.MenuAssignGroupInvisibleUserCommand"),
                         Source = this
                     };
                     System.Windows.Data.BindingOperations.SetBinding(assignGroupInvisibleUserMenuItem, Wpf.Ui.Controls.MenuItem.CommandProperty, assignGroupInvisibleUserMenubind);

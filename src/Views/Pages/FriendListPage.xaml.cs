@@ -45,10 +45,10 @@ public partial class FriendListPage : System.Windows.Controls.Page
     {
         // The weak-reference messenger holds no strong reference to the page. Registering the same
         // page twice for this message type throws, so this runs only from the constructor. Only
-        // WindownResize messages are acted on, and they set the page height to the sent value.
+        // WindowResize messages are acted on, and they set the page height to the sent value.
         WeakReferenceMessenger.Default.Register<MessengerType<MessengerTypeEnum, double>>(this, (r, m) =>
         {
-            if (m.Type == MessengerTypeEnum.WindownResize)
+            if (m.Type == MessengerTypeEnum.WindowResize)
             {
                 this.friendListPage.Height = m.Value;
             }

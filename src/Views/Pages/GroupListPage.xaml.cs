@@ -30,7 +30,7 @@ public partial class GroupListPage : System.Windows.Controls.Page
         // register once per instance.
         WeakReferenceMessenger.Default.Register<MessengerType<MessengerTypeEnum, double>>(this, (r, m) =>
         {
-            if (m.Type == MessengerTypeEnum.WindownResize)
+            if (m.Type == MessengerTypeEnum.WindowResize)
             {
                 this.groupListPage.Height = m.Value;
             }

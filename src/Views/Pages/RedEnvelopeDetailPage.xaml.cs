@@ -34,6 +34,6 @@ public partial class RedEnvelopeDetailPage : Page ,IDisposable
     /// </summary>
     private void ShowDetailTB_MouseDown(object sender, MouseButtonEventArgs e)
     {
-        (DataContext as RedEnvelopeDetailVM).HasRedEnvelopeRecevied = true;
+        (DataContext as RedEnvelopeDetailVM).HasRedEnvelopeReceived = true;
     }
 }

@@ -25,7 +25,7 @@ public partial class MainWindow : Window
     /// </summary>
     private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
     {
-        WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, double>(MessengerTypeEnum.WindownResize, ActualHeight));
+        WeakReferenceMessenger.Default.Send(new MessengerType<MessengerTypeEnum, double>(MessengerTypeEnum.WindowResize, ActualHeight));
     }
 
     private void Window_Closed(object sender, EventArgs e) => Application.Current.Shutdown();

@@ -5,7 +5,7 @@ namespace MiriNo.Models.APIs.RequestModels
     /// <summary>
     /// 允许群成员通过发送名片私信我模型请求
     /// </summary>
-    public class AllowMemeberDirectMessagModel : ApiRequest
+    public class AllowMemberDirectMessageModel : ApiRequest
     {
         /// <summary>
         /// 房间id

@@ -1,14 +1,14 @@
 namespace MiriNo.Models.APIs.RequestModels
 {
     /// <summary>
-    /// 允许显示群成员模型请求
+    /// 允许群成员发起会议模型请求
     /// </summary>
-    public class RequestAllowShowGroupMamberModel:ApiRequest
+    public class RequestAllowMemberConferenceModel:ApiRequest
     {
         /// <summary>
         /// Flag sent as a string, not a bool.
         /// </summary>
         public string roomId { get; set; }
-        public string showMember {  get; set; }
+        public string allowConference { get; set; }
     }
 }

@@ -3,7 +3,7 @@ namespace MiriNo.Models.APIs.RequestModels
     /// <summary>
     /// 邀请成员入群模型
     /// </summary>
-    public class RequestUpdateRoomeMemberModel:ApiRequest
+    public class RequestUpdateRoomMemberModel:ApiRequest
     {
         public string roomId {  get; set; }
         /// <summary>

@@ -3,7 +3,7 @@ namespace MiriNo.Models.APIs.RequestModels
     /// <summary>
     /// 设置群隐身模型请求
     /// </summary>
-    public class RequestAssignGroupnIvisibleUserModel:ApiRequest
+    public class RequestAssignGroupInvisibleUserModel:ApiRequest
     {
         /// <summary>
         /// Uses touserId casing; type selects set or unset.
