@@ -1,4 +1,3 @@
-using MiriNo.DBSetting;
 using MiriNo.Helpers;
 using MiriNo.Models;
 using MiriNo.Models.Entities;

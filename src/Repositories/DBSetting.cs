@@ -1,9 +1,6 @@
 using MiriNo.Models;
 using SqlSugar;
 
-// 仓储以 using MiriNo.DBSetting 引入，再用 global using static MiriNo.Repositories.DBSetting 取到 SystemDBContext
-namespace MiriNo.DBSetting { }
-
 namespace MiriNo.Repositories
 {
     /// <summary>
