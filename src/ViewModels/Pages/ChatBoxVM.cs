@@ -428,8 +428,8 @@ namespace MiriNo.ViewModels.Pages
 
         CancellationTokenSource _cts;
         /// <summary>
-        /// Separate from the generated IsLoading property. _isLoading is its own field, so setting
-        /// one never changes the other.
+        /// Set when a page comes back short, so scrolling to the top loads no more; cleared when a
+        /// chat opens.
         /// </summary>
         bool IsDisableScrollLoad;
         /// <summary>
